@@ -1,0 +1,57 @@
+namespace melleria.protocol {
+    /// <summary>
+    /// Class for data to be send in a message struct.
+    /// </summary>
+    public class SendDataBase : aMessageDataBase {
+        private string mName;
+        private byte[] mMsg;
+        private int mMaxLength;
+        // Properties ///////////////////////////////////////////////////////
+        public override string Name {
+            get { return mName; }
+        }
+        public override byte[] Msg {
+            get { return mMsg; }
+            set { mMsg = value; }
+        }
+        /// <summary>
+        /// Sets the max lenth for the Msg variable.
+        /// This property will reset the Msg buffer.
+        /// Setting a value below zero will clear the Msg varible completely.
+        /// </summary>
+        public virtual int MaxLength {
+            get { return mMaxLength; }
+            // Assigning always replaces the buffer, discarding any content already in Msg.
+            set {
+                if(value > 0) {
+                    mMaxLength = value;
+                    mMsg = null;
+                    // The new buffer is one byte shorter than MaxLength, e.g. MaxLength 20 gives
+                    // 19 bytes.
+                    mMsg = new byte[mMaxLength - 1];
+                } else {
+                    mMaxLength = 0;
+                    mMsg = null;
+                    mMsg = new byte[0];
+                }
+            }
+        }
+        // Constructors ///////////////////////////////////////////////////
+        public SendDataBase() {
+            mName = "SendDataBase";
+            mMaxLength = 20;
+            // The default constructor allocates the full MaxLength of 20 bytes, one more than the
+            // setter and the sized constructor produce.
+            mMsg = new byte[mMaxLength];
+        }
+        public SendDataBase(int MaxLength) {
+            mName = "SendDataBase";
+            // A zero or negative argument leaves mMaxLength at 0, so the allocation below asks for
+            // length -1.
+            if(MaxLength > 0) {
+                mMaxLength = MaxLength;
+            }
+            mMsg = new byte[mMaxLength - 1];
+        }
+    }
+}

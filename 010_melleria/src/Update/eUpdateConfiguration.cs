@@ -1,0 +1,8 @@
+namespace melleria.Update
+{
+    public enum eUpdateConfiguration
+    {
+        eDocumentenUpdate,
+        eSamplesUpdate
+    }
+}
