@@ -53,6 +53,31 @@ namespace melleria.PlugIn
         /// <summary>
         /// Unknown state.
         /// </summary>
-        UNKNOWN
+        UNKNOWN,
+
+        /// <summary>
+        /// No state change to report.
+        /// </summary>
+        cNoError,
+
+        /// <summary>
+        /// The configured com port does not exist.
+        /// </summary>
+        NoComPort,
+
+        /// <summary>
+        /// Wait for the com port to come back and open it again.
+        /// </summary>
+        AutoReConnect,
+
+        /// <summary>
+        /// The device communication channel is open.
+        /// </summary>
+        Open,
+
+        /// <summary>
+        /// The communication channel reported an error.
+        /// </summary>
+        ErrorOccurred
     }
 }

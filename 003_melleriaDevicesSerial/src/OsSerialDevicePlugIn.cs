@@ -37,7 +37,7 @@ namespace melleria.Devices.Serial
         /// _State, _Msg, _Protocol and _Timer are static. Every instance of this plug-in shares one
         /// state, one pending request and one timeout timer.
         /// </summary>
-        private static eDeviceState _State = eDeviceState.Error;
+        private static eDeviceState _State = eDeviceState.ERROR;
         /// <summary>Separates error reporting of the serial device plugin from other plugins or software modules. </summary>
         private ErrorList _SerialErrorList = new ErrorList();
         private SerialPort _Rs232 = new SerialPort();
@@ -210,7 +210,7 @@ namespace melleria.Devices.Serial
                 catch (Exception ex)
                 {
                     string message = ex.Message;
-                    OnSerialDeviceStateChanged(eDeviceState.Error);
+                    OnSerialDeviceStateChanged(eDeviceState.ERROR);
                 }
                 return isVirtuel;
             }
@@ -320,7 +320,7 @@ namespace melleria.Devices.Serial
 
                 switch (_State)
                 {
-                    case eDeviceState.Wait_Response:
+                    case eDeviceState.WAIT:
                         if (_IsBusy && _Msg != null && _Protocol != null && !_HasTimeOut && !_IsAnErrorOccurred)
                         {
                             if (count > 0)
@@ -339,7 +339,7 @@ namespace melleria.Devices.Serial
                                         _Msg.LogTime.SetEndTime();
                                         //========================= for Logging =============================
                                         _ResultMsg = new MessageBase(
-                                            eMessagePriority.Normal,
+                                            eMessagePriority.cPRIORITY_NORMAL,
                                             _Msg.From,
                                             Name,
                                             _Protocol.ResultData,
@@ -392,7 +392,7 @@ namespace melleria.Devices.Serial
             catch (Exception ex)
             {
                 this.OnLogging("Event", "SerialPort_DataReceived", "Error during data received", 0, null, "Errortext " + ex.Message, new TimeStamp());
-                OnSerialDeviceStateChanged(eDeviceState.Error);
+                OnSerialDeviceStateChanged(eDeviceState.ERROR);
             }
         }
 
@@ -452,14 +452,14 @@ namespace melleria.Devices.Serial
                 // else. The error result replaces any result already built for this request.
                 // _IsAnErrorOccurred then makes DataReceived and OnTime ignore the rest of this
                 // exchange.
-                if (_State == eDeviceState.Wait_Response)
+                if (_State == eDeviceState.WAIT)
                 {
                     if (_IsBusy && _Msg != null && _Protocol !=null)
                     {
                         lock (_lockobject)
                         {
                             _ResultMsg = new MessageBase(
-                                eMessagePriority.Normal,
+                                eMessagePriority.cPRIORITY_NORMAL,
                                 _Msg.From,
                                 Name,
                                 _SerialErrorList.GetError(SerialError, "Device", _Msg.MessageId),
@@ -488,7 +488,7 @@ namespace melleria.Devices.Serial
             {
                 Close();
             }
-            OnSerialDeviceStateChanged(eDeviceState.Close);
+            OnSerialDeviceStateChanged(eDeviceState.CLOSE);
             _Rs232.BaudRate = 9600;
             _Rs232.Parity = Parity.Even;
             _Rs232.StopBits = StopBits.One;
@@ -565,7 +565,7 @@ namespace melleria.Devices.Serial
                         break;
                 }
 
-                OnSerialDeviceStateChanged(eDeviceState.Error);
+                OnSerialDeviceStateChanged(eDeviceState.ERROR);
             }
             return flg_Is_Open;
         }
@@ -581,7 +581,7 @@ namespace melleria.Devices.Serial
                 {
                     case eDeviceState.Open:
                         break;
-                    case eDeviceState.Wait_Response:
+                    case eDeviceState.WAIT:
                         string From = string.Empty;
                         string To = string.Empty;
                         ulong MessageId = 0;
@@ -608,7 +608,7 @@ namespace melleria.Devices.Serial
                             MessageId = 1;
                         }
                         _ResultMsg = new MessageBase(
-                            eMessagePriority.Normal,
+                            eMessagePriority.cPRIORITY_NORMAL,
                             From,
                             To,
                             _SerialErrorList.GetError(eErrorCode.cError_Device_Close, "Device", MessageId),
@@ -636,11 +636,11 @@ namespace melleria.Devices.Serial
                 {
                     OnLogging("ComSetting", "ERROR ", "OsSerialDevicePlugIn.Close()", GetNextMessageId(), null, "msg: " + e.Message, new TimeStamp());
                 }
-                OnSerialDeviceStateChanged(eDeviceState.Close);
+                OnSerialDeviceStateChanged(eDeviceState.CLOSE);
             }
             else
             {
-                OnSerialDeviceStateChanged(eDeviceState.Close);
+                OnSerialDeviceStateChanged(eDeviceState.CLOSE);
             }
             return _Rs232.IsOpen;
         }
@@ -768,7 +768,7 @@ namespace melleria.Devices.Serial
                 // current state's work finishes.
                 if (_Worker.CancellationPending)
                 {
-                    OnSerialDeviceStateChanged(eDeviceState.ShutDown);
+                    OnSerialDeviceStateChanged(eDeviceState.SHUTDOW);
                     ReportUserInfo("ShutDown", "tssLabelState");
                     _IsRunning = false;
                     e.Cancel = true;
@@ -783,7 +783,7 @@ namespace melleria.Devices.Serial
                     // Recovery entry point. Fails the current request with cError_NoComPort and
                     // replaces the SerialPort object with a fresh default one. The configured port
                     // name is kept, and the state goes to Error to wait for the port to appear.
-                    case eDeviceState.Unknown:
+                    case eDeviceState.UNKNOWN:
                         OnDevLogging("OsSerialDevicePlugIn", new TimeStamp(), "CallBack", _State.ToString(), "Start");
                         Txt = "Error - NoComPort: ";
                         if (_Msg != null)
@@ -798,7 +798,7 @@ namespace melleria.Devices.Serial
                         // port.
                         _ComSetting.PortName = DestroySerial(_ComSetting.PortName);
                         _InitSetting.PortName = _ComSetting.PortName;
-                        OnSerialDeviceStateChanged(eDeviceState.Error);
+                        OnSerialDeviceStateChanged(eDeviceState.ERROR);
                         break;
                     case eDeviceState.NoComPort:
                         try
@@ -814,7 +814,7 @@ namespace melleria.Devices.Serial
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                     if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
-                                        OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                        OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
                                     break;
                                 case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -832,7 +832,7 @@ namespace melleria.Devices.Serial
                                             AdminData incommingData = (AdminData)_Msg.Data;
                                             switch (incommingData.Cmd)
                                             {
-                                                case eAdminMessageCmds.cCmdGetState:
+                                                case eAdminMessageCmds.cADMINCMD_GET_STATE:
                                                     HandleAdminCmd_Get_State(_State, ref _Msg);
                                                     break;
                                             }
@@ -859,18 +859,18 @@ namespace melleria.Devices.Serial
                                     }
                                     else
                                     {
-                                        OnSerialDeviceStateChanged(eDeviceState.Close);
+                                        OnSerialDeviceStateChanged(eDeviceState.CLOSE);
                                     }
                                     break;
                             }
                         }
                         catch (Exception)
                         {
-                            OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                            OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                         }
                         break;
 
-                    case eDeviceState.Error:
+                    case eDeviceState.ERROR:
                         // Raised on every pass through Error, not only on a change, so subscribers
                         // get it repeatedly while the port is missing.
                         OnStateChanged(new SerialDeviceStateEventArgs(_State));
@@ -886,7 +886,7 @@ namespace melleria.Devices.Serial
                                     AdminData incommingData = (AdminData)_Msg.Data;
                                     switch (incommingData.Cmd)
                                     {
-                                        case eAdminMessageCmds.cCmdGetState:
+                                        case eAdminMessageCmds.cADMINCMD_GET_STATE:
                                             HandleAdminCmd_Get_State(_State, ref _Msg);
                                             break;
                                     }
@@ -925,11 +925,11 @@ namespace melleria.Devices.Serial
                         }
                         catch (Exception)
                         {
-                            OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                            OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                         }
                         break;
 
-                    case eDeviceState.Close:
+                    case eDeviceState.CLOSE:
                         try
                         {
                             eDEVICE_CHANGING_EVENTS checkReturn = CheckConnectedDevices(_State, ref Txt);
@@ -938,7 +938,7 @@ namespace melleria.Devices.Serial
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                     if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
-                                        OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                        OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
                                     break;
                                 case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -953,7 +953,7 @@ namespace melleria.Devices.Serial
                                             AdminData incommingData = (AdminData)_Msg.Data;
                                             switch (incommingData.Cmd)
                                             {
-                                                case eAdminMessageCmds.cCmdGetState:
+                                                case eAdminMessageCmds.cADMINCMD_GET_STATE:
                                                     HandleAdminCmd_Get_State(_State, ref _Msg);
                                                     break;
                                             }
@@ -972,7 +972,7 @@ namespace melleria.Devices.Serial
                         }
                         catch (Exception)
                         {
-                            OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                            OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                         }
                         break;
 
@@ -985,7 +985,7 @@ namespace melleria.Devices.Serial
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                     if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
-                                        OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                        OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
                                     break;
                                 case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -1000,7 +1000,7 @@ namespace melleria.Devices.Serial
                                             AdminData incommingData = (AdminData)_Msg.Data;
                                             switch (incommingData.Cmd)
                                             {
-                                                case eAdminMessageCmds.cCmdGetState:
+                                                case eAdminMessageCmds.cADMINCMD_GET_STATE:
                                                     HandleAdminCmd_Get_State(_State, ref _Msg);
                                                     break;
                                             }
@@ -1023,7 +1023,7 @@ namespace melleria.Devices.Serial
                                     }
                                     catch (Exception)
                                     {
-                                        OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                        OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                         break;
                                     }
                                     OnSerialDeviceStateChanged(eDeviceState.Open);
@@ -1033,7 +1033,7 @@ namespace melleria.Devices.Serial
                         }
                         catch (Exception)
                         {
-                            OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                            OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                         }
                         break;
 
@@ -1048,7 +1048,7 @@ namespace melleria.Devices.Serial
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                 if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
-                                    OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                    OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
                                 break;
                             case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -1066,18 +1066,18 @@ namespace melleria.Devices.Serial
                                         // Admin commands not listed here get no reply.
                                         switch (incommingData.Cmd)
                                         {
-                                            case eAdminMessageCmds.cFastInit:
+                                            case eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_INIT:
                                                 HandleAdminCmd_FastInit(_State, ref _Msg, incommingData);
                                                 break;
 
-                                            case eAdminMessageCmds.cFastStandard:
+                                            case eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_STANDARD:
                                                 HandleAdminCmd_FastStandard(_State, ref _Msg, incommingData);
                                                 break;
 
-                                            case eAdminMessageCmds.cCmdGetState:
+                                            case eAdminMessageCmds.cADMINCMD_GET_STATE:
                                                 HandleAdminCmd_Get_State(_State, ref _Msg);
                                                 break;
-                                            case eAdminMessageCmds.cCmdSetConfigurationName:
+                                            case eAdminMessageCmds.cADMINCMD_SET_CONFIGURATION_NAME:
                                                 HandleAdminCmd_SetConfigurationName(_State, ref _Msg, incommingData);
                                                 break;
                                         }
@@ -1114,7 +1114,7 @@ namespace melleria.Devices.Serial
                                             // Unknown, and the request is not sent.
                                             _State = CleanReceiveBuffer(_State);
                                             OnSerialDeviceStateChanged(_State);
-                                            if (_State == eDeviceState.Unknown)
+                                            if (_State == eDeviceState.UNKNOWN)
                                             {
                                                 break;
                                             }
@@ -1123,7 +1123,7 @@ namespace melleria.Devices.Serial
                                             // The state becomes Wait_Response before the write, so
                                             // a reply that arrives at once finds DataReceived in
                                             // the state that parses it.
-                                            OnSerialDeviceStateChanged(eDeviceState.Wait_Response);
+                                            OnSerialDeviceStateChanged(eDeviceState.WAIT);
                                             _Msg.LogTime.SetStartTime();
 
                                             _Rs232.Write(_Protocol.Msg, 0, _Protocol.Msg.Length);
@@ -1133,7 +1133,7 @@ namespace melleria.Devices.Serial
                                             if (!_Timer.Open())
                                             {
                                                 OnDevLogging("OsSerialDevicePlugIn", new TimeStamp(), "CallBack", _State.ToString(), "Error during starting of timeout timer");
-                                                OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                                OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                             }
                                         }
                                         catch (Exception exc)
@@ -1154,7 +1154,7 @@ namespace melleria.Devices.Serial
                                             {
                                                 case "InvalidOperationException":
                                                     _ResultMsg = new MessageBase(
-                                                        eMessagePriority.Normal,
+                                                        eMessagePriority.cPRIORITY_NORMAL,
                                                         "",
                                                         "",
                                                         _SerialErrorList.GetError(eErrorCode.cError_Device_Close, "Device", MsgId),
@@ -1163,7 +1163,7 @@ namespace melleria.Devices.Serial
 
                                                 default:
                                                     _ResultMsg = new MessageBase(
-                                                        eMessagePriority.Normal,
+                                                        eMessagePriority.cPRIORITY_NORMAL,
                                                         "",
                                                         "",
                                                         _SerialErrorList.GetError(eErrorCode.cError_UNKNOWN, "Device", MsgId),
@@ -1176,7 +1176,7 @@ namespace melleria.Devices.Serial
                                             // _Msg is cleared here, so the Unknown state that
                                             // follows has no request left to answer.
                                             _Msg = null;
-                                            OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                            OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                         }
                                     }
                                 }
@@ -1189,7 +1189,7 @@ namespace melleria.Devices.Serial
                         }
                         break;
 
-                    case eDeviceState.Wait_Response:
+                    case eDeviceState.WAIT:
                         eDEVICE_CHANGING_EVENTS checkReturnWaitResponse = CheckConnectedDevices(_State, ref Txt);
                         switch (checkReturnWaitResponse)
                         {
@@ -1199,7 +1199,7 @@ namespace melleria.Devices.Serial
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                 if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
-                                    OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                    OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
                                 break;
                             case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -1244,7 +1244,7 @@ namespace melleria.Devices.Serial
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
                                 if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
-                                    OnSerialDeviceStateChanged(eDeviceState.Unknown);
+                                    OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
                                 break;
                             case eDEVICE_CHANGING_EVENTS.NO_CHANGING:
@@ -1321,7 +1321,7 @@ namespace melleria.Devices.Serial
             {
                 // Ticks outside Wait_Response are ignored. So are ticks after a serial error was
                 // recorded, because ErrorReceived already holds the result.
-                if (_State == eDeviceState.Wait_Response)
+                if (_State == eDeviceState.WAIT)
                 {
                     if (_IsAnErrorOccurred == false)
                     {
@@ -1338,7 +1338,7 @@ namespace melleria.Devices.Serial
                                 //========================= for Logging =============================
 
                                 _ResultMsg = new MessageBase(
-                                    eMessagePriority.Normal,
+                                    eMessagePriority.cPRIORITY_NORMAL,
                                     _Msg.From,                  //From
                                     Name,                       //To
                                     _SerialErrorList.GetError(eErrorCode.cError_TimeOut, "Device", _Msg.MessageId),
@@ -1372,7 +1372,7 @@ namespace melleria.Devices.Serial
                         {
                             _HasTimeOut = true;
                             _ResultMsg = new MessageBase(
-                                eMessagePriority.Normal,
+                                eMessagePriority.cPRIORITY_NORMAL,
                                 _Msg.From,
                                 Name,
                                 _SerialErrorList.GetError(eErrorCode.cError_NoComPort, "Device", _Msg.MessageId),
@@ -1515,7 +1515,7 @@ namespace melleria.Devices.Serial
                 {
                     Close();
                 }
-                OnSerialDeviceStateChanged(eDeviceState.Close);
+                OnSerialDeviceStateChanged(eDeviceState.CLOSE);
                 _Rs232.PortName = Setting.PortName;
                 _Rs232.BaudRate = int.Parse(Setting.BaudRate);
                 _Rs232.Parity = GetParity(Setting.Setting);
@@ -1897,10 +1897,10 @@ namespace melleria.Devices.Serial
                     switch (e.DbtDeviceEvent)
                     {
                         case "DBT_DEVICEARRIVAL":
-                            _MailBoxDeviceInfo.Write(new MessageBase(eMessagePriority.High, "StateMashine", "DeviceInfoEvent", e, 0));
+                            _MailBoxDeviceInfo.Write(new MessageBase(eMessagePriority.cPRIORITY_HIGH, "StateMashine", "DeviceInfoEvent", e, 0));
                             break;
                         case "DBT_DEVICEREMOVECOMPLETE":
-                            _MailBoxDeviceInfo.Write(new MessageBase(eMessagePriority.High, "StateMashine", "DeviceInfoEvent", e, 0));
+                            _MailBoxDeviceInfo.Write(new MessageBase(eMessagePriority.cPRIORITY_HIGH, "StateMashine", "DeviceInfoEvent", e, 0));
                             break;
                     }
                 }
@@ -1983,8 +1983,8 @@ namespace melleria.Devices.Serial
         /// </summary>
         private void HandleAdminCmd_Get_State(eDeviceState State, ref MessageBase IncommingMsg)
         {
-            AdminData d1 = new AdminData(eAdminMessageCmds.cCmdGetState, State.ToString());
-            MessageBase result = new MessageBase(eMessagePriority.High, "serial", IncommingMsg.From, d1, IncommingMsg.MessageId);
+            AdminData d1 = new AdminData(eAdminMessageCmds.cADMINCMD_GET_STATE, State.ToString());
+            MessageBase result = new MessageBase(eMessagePriority.cPRIORITY_HIGH, "serial", IncommingMsg.From, d1, IncommingMsg.MessageId);
             _MailBox.Write(result);
             IncommingMsg = null;
         }
@@ -2034,8 +2034,8 @@ namespace melleria.Devices.Serial
                 bool flg_Ok = SetupConfig_Init(isFastInit);
 
                 // sent back the command with the result as parameter
-                result = new AdminData(eAdminMessageCmds.cFastInit, State.ToString(), null, flg_Ok);
-                MessageBase msg = new MessageBase(eMessagePriority.High, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
+                result = new AdminData(eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_INIT, State.ToString(), null, flg_Ok);
+                MessageBase msg = new MessageBase(eMessagePriority.cPRIORITY_HIGH, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
                 _MailBox.Write(msg);
                 IncommingMsg = null;
                 return flg_Ok;
@@ -2083,8 +2083,8 @@ namespace melleria.Devices.Serial
                 bool flg_Ok = SetupConfig_Standard(isFastInit);
 
                 // sent back the command with the result as parameter
-                result = new AdminData(eAdminMessageCmds.cFastInit, State.ToString(), null, flg_Ok);
-                MessageBase msg = new MessageBase(eMessagePriority.High, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
+                result = new AdminData(eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_INIT, State.ToString(), null, flg_Ok);
+                MessageBase msg = new MessageBase(eMessagePriority.cPRIORITY_HIGH, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
                 _MailBox.Write(msg);
                 IncommingMsg = null;
                 return flg_Ok;
@@ -2126,8 +2126,8 @@ namespace melleria.Devices.Serial
                 bool flg_Ok = false;
 
                 // sent back the command with the result as parameter
-                result = new AdminData(eAdminMessageCmds.cCmdSetConfigurationName, State.ToString(), null, flg_Ok);
-                MessageBase msg = new MessageBase(eMessagePriority.High, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
+                result = new AdminData(eAdminMessageCmds.cADMINCMD_SET_CONFIGURATION_NAME, State.ToString(), null, flg_Ok);
+                MessageBase msg = new MessageBase(eMessagePriority.cPRIORITY_HIGH, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
                 _MailBox.Write(msg);
                 IncommingMsg = null;
                 return flg_Ok;
@@ -2271,7 +2271,7 @@ namespace melleria.Devices.Serial
             }
             object ErrMsg = _SerialErrorList.GetError(Reason, "Device", Msg.MessageId);
             _ResultMsg = new MessageBase(
-                eMessagePriority.Normal,    // Priority
+                eMessagePriority.cPRIORITY_NORMAL,    // Priority
                 Name,                       // From
                 Msg.From,                   // To
                 ErrMsg,
@@ -2343,11 +2343,11 @@ namespace melleria.Devices.Serial
                 switch (e.GetType().Name)
                 {
                     case "IOException":
-                        flg_Ok = eDeviceState.Unknown;
+                        flg_Ok = eDeviceState.UNKNOWN;
                         break;
 
                     case "InvalidOperationException":
-                        flg_Ok = eDeviceState.Unknown;
+                        flg_Ok = eDeviceState.UNKNOWN;
                         break;
                 }
             }

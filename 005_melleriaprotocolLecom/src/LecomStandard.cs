@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using melleria.Messaging;
-using melleria.protocol.ProtocolBase;
 
 namespace melleria.protocol.Lecom
 {
@@ -178,7 +177,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // ReadByteArray - Operation
         // -----------------------------------------------------------------------
-        public class ReadByteArray : melleria.protocol.ProtocolBase.ProtocolBase
+        public class ReadByteArray : melleria.protocol.ProtocolBase
         {
             // private Properties
             private string mName = "Lecom_Standard_Read";
@@ -197,7 +196,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }
@@ -1106,7 +1105,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // Read - Operation
         // -----------------------------------------------------------------------
-        public class Read : melleria.protocol.ProtocolBase.ProtocolBase
+        public class Read : melleria.protocol.ProtocolBase
         {
             // private Properties
             private string mName = "Lecom_Standard_Read";
@@ -1124,7 +1123,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }
@@ -1413,7 +1412,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // ReadBin - Operation
         // -----------------------------------------------------------------------
-        public class ReadBin : melleria.protocol.ProtocolBase.ProtocolBase
+        public class ReadBin : melleria.protocol.ProtocolBase
         {
             // private Properties
             private string mName = "Lecom_Standard_ReadBin";
@@ -1430,7 +1429,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }
@@ -1727,7 +1726,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // Write - Operation
         // -----------------------------------------------------------------------
-        public class Write : ProtocolBase.ProtocolBase
+        public class Write : ProtocolBase
         {
             // private Properties
             private string mName = "Lecom_Standard_Write";
@@ -1743,7 +1742,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }
@@ -2194,7 +2193,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // ProtocolRead - Operation
         // -----------------------------------------------------------------------
-        public class ProtocolRead : melleria.protocol.ProtocolBase.ProtocolBase
+        public class ProtocolRead : melleria.protocol.ProtocolBase
         {
             // private Properties
             private string mName = "Lecom_Standard_Read";
@@ -2212,7 +2211,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }
@@ -2584,7 +2583,7 @@ namespace melleria.protocol.Lecom
         // -----------------------------------------------------------------------
         // ReadLarge - Operation
         // -----------------------------------------------------------------------
-        public class ReadLarge : melleria.protocol.ProtocolBase.ProtocolBase
+        public class ReadLarge : melleria.protocol.ProtocolBase
         {
             // private Properties
             private string mName = "LecomStandardReadLarge";
@@ -2597,7 +2596,7 @@ namespace melleria.protocol.Lecom
             {
                 get { return mName; }
             }
-            public override melleria.Messaging.aMessageDataBase ResultData
+            public override melleria.protocol.aMessageDataBase ResultData
             {
                 get { return mResultData; }
             }

@@ -37,6 +37,20 @@ namespace melleria.Messaging
 
 
         /// <summary>
+        /// Constructor, the id is 0. Values are stored as given without checks.
+        /// </summary>
+        /// <param name="ErrorCode">Error number.</param>
+        /// <param name="Message">Error description.</param>
+        /// <param name="Source">Error source description i.e. device name.</param>
+        public ErrorDataBase(int ErrorCode, string Message, string Source)
+        {
+            mErrorCode = ErrorCode;
+            mErrorText = Message;
+            mSource    = Source;
+        }
+
+
+        /// <summary>
         /// Fixed for every instance. Neither constructor sets it, and it replaces the name set by
         /// MessageDataBase.
         /// </summary>

@@ -51,6 +51,16 @@ namespace melleria.Messaging
 
 
         /// <summary>
+        /// Constructor, the message id is 0.
+        /// </summary>
+        public MessageBase(eMessagePriority Priority, string To, string From, object Data)
+            :base()
+        {
+            InitData(Priority, To, From, Data, 0);
+        }
+
+
+        /// <summary>
         /// Init all members with the passed values.
         /// </summary>
         private void InitData( eMessagePriority Priority, string To, string From, object Data, ulong MessageId)
