@@ -881,7 +881,7 @@ namespace melleria.Devices.Serial
     /// A single serial setting made of name, port, baud rate, frame format and unit id. Only Name,
     /// Baudrate and Setting appear in its XML element.
     /// </summary>
-    public class SerialSetting
+    public class SerialSetting : ISerialSetting
     {
         #region Declaration
         private string _PortName=string.Empty;

@@ -12,7 +12,7 @@ using melleria.PlugIn;
 
 namespace melleria.Devices.Serial
 {
-    public class SerialControl : System.Windows.Forms.Form
+    public class SerialControl : System.Windows.Forms.UserControl
     {
         /// <summary>
         /// Sorts port names so that null or empty names come first, then non-classic names in
@@ -104,7 +104,7 @@ namespace melleria.Devices.Serial
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.GroupBox groupBox1;
-        private System.IO.Ports.SerialPort mSerialPort;
+        private System.IO.Ports.SerialPort mSerialPort { get { return mDevicePlugIn.Rs232; } }
         private System.Windows.Forms.ImageList imgIcon;
         private System.Windows.Forms.SplitContainer splitContainer2;
         private System.Windows.Forms.ToolStrip toolStripMain;
@@ -204,8 +204,8 @@ namespace melleria.Devices.Serial
         #endregion //Properties
 
         UnitId _UnitId = new UnitId();
-        SerialConfig _SerialConfig = new SerialConfig();
-        melleria.MM640_Config.MM640_TestForm.Os60Colors _Os60Colors = new melleria.MM640_Config.MM640_TestForm.Os60Colors();
+        SerialConfig2 _SerialConfig = new SerialConfig2();
+        melleria.PlugIn.Os60Colors _Os60Colors = new melleria.PlugIn.Os60Colors();
 
         #region constructor
         public SerialControl()
@@ -215,13 +215,12 @@ namespace melleria.Devices.Serial
             InitializeComponent();
 
             mIsBusy = false;
-            // The plug-in receives the designer-created port by ref, so InitializeComponent must
-            // run before this line.
-            mDevicePlugIn = new OsSerialDevicePlugIn(Name, this, ref mSerialPort);
+            // The plug-in owns the port and takes the stored setting; mSerialPort reads its port.
+            mDevicePlugIn = new OsSerialDevicePlugIn(Name, this, _SerialConfig.SerialSettings.ActuelSetting);
 
             if (mDevicePlugIn != null)
             {
-                mDevicePlugIn.SerialDeviceStateChanged += new OsSerialDevicePlugIn.SerialDeviceStateChangedEventHandler(this.mDevicePlugIn_SerialDeviceStateChanged);
+                mDevicePlugIn.StateChanged += new EventHandler<SerialDeviceStateEventArgs>(this.mDevicePlugIn_SerialDeviceStateChanged);
             }
 
             string[] ComNames = GetPortName();
@@ -668,9 +667,99 @@ namespace melleria.Devices.Serial
 
         }
 
+        /// <summary>
+        /// Takes the setting as the current one and saves it to the settings file.
+        /// </summary>
         public void UpdateAndSaveCurrentSettings(SerialSetting NewSettings)
         {
+            _ActuelSetting = _SerialConfig.SerialSettings.ActuelSetting;
+            _ActuelSetting.BaudRate = NewSettings.BaudRate;
+            _ActuelSetting.Setting = NewSettings.Setting;
+            _SerialConfig.SerialSettings.PortName = NewSettings.PortName;
+            _SerialConfig.SerialSettings.UnitId = NewSettings.UnitId;
+            _SerialConfig.Save();
+        }
 
+        public void UpdateComboBoxBaudRate(string BaudRate)
+        {
+            UpdateComboBoxItem(cboBaudRate, BaudRate);
+        }
+
+        public void UpdateComboBoxSettings(string Setting)
+        {
+            UpdateComboBoxItem(cboSettings, Setting);
+        }
+
+        public void UpdateComboBoxUnitId(string UnitId)
+        {
+            UpdateComboBoxItem(cboUnitId, UnitId);
+        }
+
+        /// <summary>
+        /// Selects the item on the UI thread; an item that is not in the list leaves the selection
+        /// unchanged.
+        /// </summary>
+        private void UpdateComboBoxItem(ComboBox Target, string Item)
+        {
+            if (Target.InvokeRequired)
+            {
+                Target.Invoke(new Action<ComboBox, string>(UpdateComboBoxItem), new object[] { Target, Item });
+                return;
+            }
+            Target.SelectedItem = Item;
+        }
+
+        /// <summary>
+        /// Shows the connected unit in the info label.
+        /// </summary>
+        public void UpdateUnitInfo(string Unit)
+        {
+            ToolStrip ActuelParent = mtssLabelInfo.GetCurrentParent();
+            if (ActuelParent != null && ActuelParent.InvokeRequired)
+            {
+                ActuelParent.Invoke(new Action<string>(UpdateUnitInfo), new object[] { Unit });
+                return;
+            }
+            mtssLabelInfo.Text = Unit;
+        }
+
+        /// <summary>
+        /// Shows the control in the safety unit colours, or in the normal ones.
+        /// </summary>
+        public void SetToSafetyUnit(bool IsSafetyUnit)
+        {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new Action<bool>(SetToSafetyUnit), new object[] { IsSafetyUnit });
+                return;
+            }
+            _Os60Colors = new melleria.PlugIn.Os60Colors(IsSafetyUnit);
+            headLine.GradientColorBegin = _Os60Colors.GradientColorBegin;
+            headLine.GradientColorEnd = _Os60Colors.GradientenColorEnd;
+            headLine.TextColor = _Os60Colors.TextColor;
+        }
+
+        /// <summary>
+        /// Selects the serial configuration of the unit family in the grouped configurations of
+        /// the settings file and applies its setting to the device.
+        /// </summary>
+        public void SetConfigurationName(string UnitFamily)
+        {
+            // The groups stand in the settings file under Os60/Devices/Serial, beside the family
+            // lists that name the members of each configuration.
+            System.Xml.XmlDocument Doc = new System.Xml.XmlDocument();
+            Doc.Load(_SerialConfig.FullFilePath);
+            System.Xml.XmlNode Serial = Doc.SelectSingleNode("/Os60/Devices/Serial");
+            if (Serial == null || Serial["Groups"] == null || Serial["FamilyLists"] == null)
+            {
+                return;
+            }
+            SerialConfigurationData ConfigurationData = new SerialConfigurationData();
+            ConfigurationData.ReadXml(Serial["Groups"], Serial["FamilyLists"]);
+            Group Group = ConfigurationData.Entries.Current;
+            Group.SetCurrent(UnitFamily);
+            SerialSetting2 Setting = Group.CurrentSerialConfig.SerialSettings2.ActuelSetting;
+            mDevicePlugIn.Setup(new SerialSetting(Setting.Name, mDevicePlugIn.Rs232.PortName, Setting.BaudRate, Setting.Setting, false));
         }
 
         private void UpdateUnitIds()
@@ -786,16 +875,20 @@ namespace melleria.Devices.Serial
         }
 
         /// <summary>
-        /// Every state other than cDOWN and cCLOSE is shown as "Open".
+        /// Unknown and a missing port are shown as "Down", a closed or failed port as "Close", every
+        /// other state as "Open".
         /// </summary>
         private void mDevicePlugIn_SerialDeviceStateChanged(object sender, SerialDeviceStateEventArgs e)
         {
             switch (e.State)
             {
-                case eDeviceState.cDOWN:
+                case eDeviceState.UNKNOWN:
+                case eDeviceState.NoComPort:
                     UpdateLabelState("Down");
                     break;
-                case eDeviceState.cCLOSE:
+                case eDeviceState.CLOSE:
+                case eDeviceState.ERROR:
+                case eDeviceState.ErrorOccurred:
                     UpdateLabelState("Close");
                     break;
                 default:
@@ -1452,14 +1545,14 @@ namespace melleria.Devices.Serial
         {
             SetTssLabel(HasComPorts());
             PortOpen();
-            Close();
+            Hide();
         }
 
         private void tsBtnExit_Click(object sender, System.EventArgs e)
         {
             SetTssLabel(HasComPorts());
             PortOpen();
-            Close();
+            Hide();
         }
         #endregion //IGuiSerial
 
@@ -1490,7 +1583,6 @@ namespace melleria.Devices.Serial
             this.lblSettings = new System.Windows.Forms.Label();
             this.lblBaudRate = new System.Windows.Forms.Label();
             this.lblComPort = new System.Windows.Forms.Label();
-            this.mSerialPort = new System.IO.Ports.SerialPort(this.components);
             this.imgIcon = new System.Windows.Forms.ImageList(this.components);
             this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
@@ -1640,10 +1732,6 @@ namespace melleria.Devices.Serial
             this.lblComPort.Size = new System.Drawing.Size(107, 18);
             this.lblComPort.TabIndex = 0;
             this.lblComPort.Text = "Com Ports";
-            // 
-            // mSerialPort
-            // 
-            this.mSerialPort.DataBits = 7;
             // 
             // imgIcon
             // 
@@ -1842,14 +1930,12 @@ namespace melleria.Devices.Serial
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(343, 281);
+            this.Size = new System.Drawing.Size(343, 281);
             this.Controls.Add(this.headLine);
             this.Controls.Add(this.toolStripMain);
             this.Controls.Add(this.mnuStripMain);
             this.Controls.Add(this.groupBox1);
-            this.MainMenuStrip = this.mnuStripMain;
             this.Name = "SerialControl";
-            this.ShowIcon = false;
             this.Text = "MM640 SerialConfig";
             this.groupBox1.ResumeLayout(false);
             this.splitContainer2.Panel1.ResumeLayout(false);
