@@ -1069,7 +1069,7 @@ namespace melleria.protocol.Lecom
 
                     case eErrorCode.cERROR_NO_ETX:
                         {
-                            Result = "Protocol Lecom ERROR: no com port.";
+                            Result = "Protocol Lecom ERROR: no ETX in response messsage.";
                         }
                         break;
 
@@ -1694,9 +1694,8 @@ namespace melleria.protocol.Lecom
                                 {
                                     Result = -3;
                                 }
-                                // Runs after the 0x04 check and replaces its result, so 0x04 also
-                                // ends as -17. Only 0x48 lets the frame go on.
-                                if (ActByte != mOK)//negativ answar -> unknown code
+                                // Only 0x48 lets the frame go on.
+                                else if (ActByte != mOK)//negativ answar -> unknown code
                                 {
                                     Result = -17;//0x11
                                 }
@@ -2604,12 +2603,11 @@ namespace melleria.protocol.Lecom
             // Constructor
             public ReadLarge()
             {
-                // This constructor builds the request but no ParseData. Execute on such an
-                // instance fails inside ParseBytes and returns -9999 without setting ResultData.
                 UnitId Id = new UnitId();
                 Code Code = new Code();
 
                 Msg = GetSendMsg(Id, Code);
+                mParseData = GetParseData(Code, 10240);
             }
             public ReadLarge(UnitId Id, Code Code)
             {
@@ -2680,8 +2678,7 @@ namespace melleria.protocol.Lecom
             }
 
             /// <summary>
-            /// Only a completed frame fills ResultData. A negative result is returned while
-            /// ResultData stays as it was, and 0 means more bytes are needed.
+            /// A completed frame or an error fills ResultData, and 0 means more bytes are needed.
             /// </summary>
             public override int Execute(byte[] Source)
             {
@@ -2691,7 +2688,11 @@ namespace melleria.protocol.Lecom
                 {
                     Result = ParseBytes(Source);
 
-                    if (Result >= 0)
+                    if (Result < 0)
+                    {
+                        mResultData = GetResultData(mParseData, Result);
+                    }
+                    else if (Result >= 0)
                     {
                         if (Result != 0)
                         {

@@ -707,7 +707,7 @@ namespace melleria.protocol.Lecom
             Value = 0;
             byte act;
 
-            for (int i = 0; i < LastPos - 6; i++)
+            for (int i = 0; i <= LastPos - 6; i++)
             {
                act = Paket[LastPos - 2 - i];
                if (act >= 48 && act <= 57)
@@ -748,18 +748,18 @@ namespace melleria.protocol.Lecom
             int LastPos = Paket.Length - 1;
             Value = "";
             byte act;
-            for (int i = 0; i < LastPos - 6; i++)
+            for (int i = 0; i <= LastPos - 6; i++)
             {
                act = Paket[ACK_BIN + i];
                if (act >= 48 && act <= 57)
                {
-                  Value += act;
+                  Value += (char)act;
                }
                else
                {
                   if (act >= 65 && act <= 70)
                   {
-                     Value += act;
+                     Value += (char)act;
                   }
                   else
                   {
@@ -795,7 +795,7 @@ namespace melleria.protocol.Lecom
                Value = new byte[4];
             }
 
-            for (int i = 0; i < LastPos - 6; i++)
+            for (int i = 0; i <= LastPos - 6; i++)
             {
                Value[i] = Paket[ACK_BIN + i];
             }
@@ -803,7 +803,7 @@ namespace melleria.protocol.Lecom
             return true;
          }
 
-         public bool ConvertToLargeData(byte[] Paket, string Value)
+         public bool ConvertToLargeData(byte[] Paket, out string Value)
          {
             Value = "";
             if (Paket == null)
@@ -1869,14 +1869,12 @@ namespace melleria.protocol.Lecom
          {
             int Temp = 0;
             int ActPos = ACK_BIN;
-            Value = int.MinValue;
-            int Divisor = 1;
+            Value = 0;
             while (Paket[ActPos] != ETX)
             {
                if (ParseHexByte(Paket[ActPos], out Temp))
                {
-                  Value = Temp * Divisor;
-                  Divisor *= 16;
+                  Value = Value * 16 + Temp;
                   ActPos++;
                }
                else
@@ -2494,13 +2492,13 @@ namespace melleria.protocol.Lecom
          private string[] mIdList = new string[] { "01", "02", "03", "04", "05", "06", "07", "08", "09",
                                                    "11", "12", "13", "14", "15", "16", "17", "18", "19",
                                                    "21", "22", "23", "24", "25", "26", "27", "28", "29",
-                                                   "31", "32", "33", "34", "35", "26", "37", "38", "39",
-                                                   "41", "42", "43", "44", "45", "36", "47", "48", "49",
-                                                   "51", "52", "53", "54", "55", "46", "57", "58", "59",
-                                                   "61", "62", "63", "64", "65", "56", "67", "68", "69",
-                                                   "71", "72", "73", "74", "75", "66", "77", "78", "79",
-                                                   "81", "82", "83", "84", "85", "76", "87", "88", "89",
-                                                   "91", "92", "93", "94", "95", "86", "97", "98", "99" };
+                                                   "31", "32", "33", "34", "35", "36", "37", "38", "39",
+                                                   "41", "42", "43", "44", "45", "46", "47", "48", "49",
+                                                   "51", "52", "53", "54", "55", "56", "57", "58", "59",
+                                                   "61", "62", "63", "64", "65", "66", "67", "68", "69",
+                                                   "71", "72", "73", "74", "75", "76", "77", "78", "79",
+                                                   "81", "82", "83", "84", "85", "86", "87", "88", "89",
+                                                   "91", "92", "93", "94", "95", "96", "97", "98", "99" };
          public string[] IdList { get { return mIdList; } }
          #endregion
 
