@@ -1120,7 +1120,7 @@ namespace melleria.DownloadTool
 
 			this.FormClosing += MainForm_FormClosing;
 
-			SwitchingFeature( eStates.WaitForChecking, false );
+			SwitchingFeature( eStates.WaitForChecking, _DownloadSource == null );
 
 
 			// Testing 
@@ -1793,7 +1793,7 @@ namespace melleria.DownloadTool
 		{
 			if (e.Cancelled == false)
 			{
-				if (InstallSelectTool() == true)
+				if (!_WebLoaderConfigFile.WebLoaderPlugins.PluginList.Values.Any( p => p.HasDownLoadError ) && InstallSelectTool() == true)
 				{
 					SwitchingFeature( eStates.WaitForDownload, false );
 				}
@@ -2162,6 +2162,10 @@ namespace melleria.DownloadTool
 				else
 				{
 					Tool CurrentAvailableTool = item.GetNewerTool( "0.0.0.0" );
+					if (CurrentAvailableTool == null)
+					{
+						continue;
+					}
 					string ImageKey = "";
 					switch (CurrentAvailableTool.InstallationType)
 					{
@@ -2280,6 +2284,10 @@ namespace melleria.DownloadTool
 						foreach (ToolGroup item in _LocalDataSource.ToolList.List.Values)
 						{
 							Tool lastVersion = item.GetNewerTool( "0.0.0.0" );
+							if (lastVersion == null)
+							{
+								continue;
+							}
 							TreeNode Node = null;
 							if (lastVersion.InstallationType == eInstallationType.FullInstaller)
 							{
@@ -2341,6 +2349,10 @@ namespace melleria.DownloadTool
 							foreach (ToolGroup item in SourceLists.List.Values)
 							{
 								Tool lastVersion = item.GetNewerTool( "0.0.0.0" );
+								if (lastVersion == null)
+								{
+									continue;
+								}
 								if (lastVersion.InstallationType == eInstallationType.FullInstaller)
 								{
 									MakeSourceNode( lastVersion, "Check_S", "Check_S", "This tool can be downloaded." );
@@ -2603,6 +2615,7 @@ namespace melleria.DownloadTool
 							}
 
 							// Add the selected files in the download handler
+							_WebLoaderConfigFile.WebLoaderPlugins.PluginList.Clear();
 							_WebLoaderConfigFile.WebLoaderPlugins.AddDownLoad( DownloadListe );
 							_DownloadHandler.DownloadSource = _WebLoaderConfigFile.WebLoaderPlugins;
 
