@@ -1,0 +1,4 @@
+#!/bin/sh
+# Stand-in external tool A (installed by DownloadTool.exe from the stub update server):
+# prints the arguments Os60 starts it with.
+echo "Stand-in tool A: $*"
