@@ -1,7 +1,6 @@
-using melleria.device;
 using melleria.protocol;
 using melleria.protocol.Lecom;
-using melleria.protocol.Lecom.LecomStandard;
+using static melleria.protocol.Lecom.LecomStandard;
 using melleria.PlugIn;
 using melleria.Messaging;
 

@@ -7,7 +7,6 @@ using System.Threading;
 
 using melleria.Messaging;
 using melleria.Threading;
-using melleria.Base;
 using melleria.MMConfigfile;
 using melleria.PlugIn;
 using melleria.protocol.Lecom;
@@ -60,7 +59,7 @@ namespace melleria.MM640_Config
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        public override Form Interface
+        public new Form Interface
         {
             get { return _Interface; }
             set
