@@ -33,8 +33,9 @@ namespace melleria.MM640_Config
             if (!_IsBusy)
             {
                 _IsBusy = _SchedulerQueue.Write(Operation);
+                return _IsBusy;
             }
-            return _IsBusy;
+            return false;
         }
 
         #endregion
