@@ -6,7 +6,7 @@ namespace melleria.MM640_Config
     /// An argument of the form /Name=Value becomes a cParameter entry. Anything else is stored
     /// whole as both name and value.
     /// </summary>
-    class CmdLineEntry
+    public class CmdLineEntry
     {
         private string _Name = "EntryName";
         private string _Value = "EntryValue";

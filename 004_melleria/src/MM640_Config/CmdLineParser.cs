@@ -4,13 +4,13 @@ using System.Collections.Generic;
 namespace melleria.MM640_Config
 {
     /// <summary>
-    /// Arguments are stored upper-cased and keyed by name. Only the COMPORT, UNITID and SETTINGS
+    /// Arguments are keyed by name without regard to case. Only the COMPORT, UNITID and SETTINGS
     /// parameters feed the result.
     /// </summary>
-    class CmdLineParser
+    public class CmdLineParser
     {
         private string _CmdLine = "";
-        private Dictionary<string, CmdLineEntry> _CmdEntries = new Dictionary<string, CmdLineEntry>();
+        private Dictionary<string, CmdLineEntry> _CmdEntries = new Dictionary<string, CmdLineEntry>(StringComparer.OrdinalIgnoreCase);
         private CmdLineParserResult _CmdLineParserResult = new CmdLineParserResult("", "", "");
 
         // liefert den Komlpetten Commandozeilen-String
@@ -32,9 +32,7 @@ namespace melleria.MM640_Config
         {
             if (string.IsNullOrEmpty(CmdString))
             { return false; }
-            // Upper-casing before parsing makes the keys match the COMPORT, UNITID and SETTINGS
-            // lookups, but it also upper-cases the values.
-            CmdLineEntry NewEntry = new CmdLineEntry(CmdString.ToUpper(), NewType);
+            CmdLineEntry NewEntry = new CmdLineEntry(CmdString, NewType);
 
             // Duplicate names are dropped, so the first occurrence of a parameter wins.
             if (this.Exist(NewEntry.Name))

@@ -181,11 +181,9 @@ namespace melleria.MM640_Config
             {
                 return Retval;
             }
-            // A failed read-back returns the last write result, which is non-negative, so this
-            // failure is not reported as negative.
             if (!Init())
             {
-                return Retval;
+                return -1;
             }
             return 1;
         }

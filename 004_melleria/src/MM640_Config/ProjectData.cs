@@ -13,7 +13,7 @@ namespace melleria.MM640_Config
     /// <summary>
     /// SerialDataAdapter <=> convert verschiedene Formate ineinander
     /// </summary>
-    internal class SerialDataAdapter
+    public class SerialDataAdapter
     {
         #region Variables
 
