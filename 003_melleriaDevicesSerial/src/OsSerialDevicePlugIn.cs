@@ -70,6 +70,7 @@ namespace melleria.Devices.Serial
         private IMailBox _MailBox;
         private SerialControl _UserControl;
         private bool _HasTimeOut = false;
+        private static readonly bool _IsMono = Type.GetType("Mono.Runtime") != null;
         
         #endregion
         #region object data
@@ -278,10 +279,15 @@ namespace melleria.Devices.Serial
             _Rs232.Parity = Parity.Even;
             _Rs232.StopBits = StopBits.One;
             _Rs232.DataBits = 7;
-            _Rs232.DiscardNull = false;
+            // Mono does not implement DiscardNull, ParityReplace and ReceivedBytesThreshold (they
+            // throw NotImplementedException); the values set here are SerialPort's defaults.
+            if (!_IsMono)
+            {
+                _Rs232.DiscardNull = false;
+                _Rs232.ParityReplace = (byte)'?';
+                _Rs232.ReceivedBytesThreshold = 1;
+            }
             _Rs232.Handshake = Handshake.None;
-            _Rs232.ParityReplace = (byte)'?';
-            _Rs232.ReceivedBytesThreshold = 1;
             _Rs232.Encoding = Encoding.UTF8;
             _Rs232.ReadTimeout = 1000;      // Lese-Timeout (in ms)
             _Rs232.WriteTimeout = 500;      // Schreib-Timeout (in ms)
@@ -493,10 +499,13 @@ namespace melleria.Devices.Serial
             _Rs232.Parity = Parity.Even;
             _Rs232.StopBits = StopBits.One;
             _Rs232.DataBits = 7;
-            _Rs232.DiscardNull = false;
+            if (!_IsMono)
+            {
+                _Rs232.DiscardNull = false;
+                _Rs232.ParityReplace = (byte)'?';
+                _Rs232.ReceivedBytesThreshold = 1;
+            }
             _Rs232.Handshake = Handshake.None;
-            _Rs232.ParityReplace = (byte)'?';
-            _Rs232.ReceivedBytesThreshold = 1;
             _Rs232.Encoding = Encoding.UTF8;
             _Rs232.ReadTimeout = 1000;      // Lese-Timeout (in ms)
             _Rs232.WriteTimeout = 500;      // Schreib-Timeout (in ms)
@@ -812,7 +821,7 @@ namespace melleria.Devices.Serial
                                 // Unknown. Otherwise the removed device was a different one and
                                 // the state stays. The same rule applies in every state below.
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -903,7 +912,7 @@ namespace melleria.Devices.Serial
                                     // An arrival only matters if the list sent with it contains
                                     // the configured port. NoComPort then builds a new SerialPort
                                     // object for that port.
-                                    if(Txt.Contains(_ComSetting.PortName))
+                                    if(Txt.Contains(_ComSetting.PortName.ToUpper() + ";"))
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.NoComPort);
                                     }
@@ -915,7 +924,7 @@ namespace melleria.Devices.Serial
                                     // present when Error was entered is found too.
                                     if (_PortChecker.GetAvailablePortListe(ref Txt))
                                     {
-                                        if (Txt.Contains(_ComSetting.PortName))
+                                        if (Txt.Contains(_ComSetting.PortName.ToUpper() + ";"))
                                         {
                                             OnSerialDeviceStateChanged(eDeviceState.NoComPort);
                                         }
@@ -936,7 +945,7 @@ namespace melleria.Devices.Serial
                             switch (checkReturn)
                             {
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -983,7 +992,7 @@ namespace melleria.Devices.Serial
                             switch (checkReturn)
                             {
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -1046,7 +1055,7 @@ namespace melleria.Devices.Serial
                         switch (checkReturnOpen)
                         {
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1197,7 +1206,7 @@ namespace melleria.Devices.Serial
                             // state becomes Unknown without delivering a result. Unknown then
                             // answers the pending _Msg with cError_NoComPort.
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1227,6 +1236,12 @@ namespace melleria.Devices.Serial
                                         }
                                         else
                                         {
+                                            // Mono never raises DataReceived, so there the bytes
+                                            // waiting are handed to its handler from here.
+                                            if (_IsMono && _Rs232.IsOpen && _Rs232.BytesToRead > 0)
+                                            {
+                                                mSerialPort_DataReceived(_Rs232, null);
+                                            }
                                             // Short poll while waiting. The reply itself is
                                             // handled on the serial and timer threads.
                                             Thread.Sleep(1);
@@ -1242,7 +1257,7 @@ namespace melleria.Devices.Serial
                         switch (checkReturnErrorOccurred )
                         {
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1493,8 +1508,7 @@ namespace melleria.Devices.Serial
         /// <returns></returns>
         public bool Setup(SerialSetting Setting)
         {
-            // PortName is not copied into _ComSetting. Only the port object takes
-            // Setting.PortName, in SetupRs232.
+            _ComSetting.PortName = Setting.PortName;
             _ComSetting.BaudRate = Setting.BaudRate;
             _ComSetting.Setting = Setting.Setting;
             _ComSetting.UnitId = Setting.UnitId;
@@ -2083,7 +2097,7 @@ namespace melleria.Devices.Serial
                 bool flg_Ok = SetupConfig_Standard(isFastInit);
 
                 // sent back the command with the result as parameter
-                result = new AdminData(eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_INIT, State.ToString(), null, flg_Ok);
+                result = new AdminData(eAdminMessageCmds.cADMINCMD_SET_CONFIG_TO_STANDARD, State.ToString(), null, flg_Ok);
                 MessageBase msg = new MessageBase(eMessagePriority.cPRIORITY_HIGH, "serial", IncommingMsg.From, result, IncommingMsg.MessageId);
                 _MailBox.Write(msg);
                 IncommingMsg = null;
@@ -2189,7 +2203,7 @@ namespace melleria.Devices.Serial
             {
                 return false;
             }
-            if(NewPortList.Contains(LastComPortName) == false)
+            if(NewPortList.Contains(LastComPortName.ToUpper() + ";") == false)
             {
                 return false;
             }
@@ -2247,10 +2261,13 @@ namespace melleria.Devices.Serial
             _Rs232.Parity = Parity.Even;
             _Rs232.StopBits = StopBits.One;
             _Rs232.DataBits = 7;
-            _Rs232.DiscardNull = false;
+            if (!_IsMono)
+            {
+                _Rs232.DiscardNull = false;
+                _Rs232.ParityReplace = (byte)'?';
+                _Rs232.ReceivedBytesThreshold = 1;
+            }
             _Rs232.Handshake = Handshake.None;
-            _Rs232.ParityReplace = (byte)'?';
-            _Rs232.ReceivedBytesThreshold = 1;
             _Rs232.Encoding = Encoding.UTF8;
             _Rs232.ReadTimeout = 1000;      // Lese-Timeout (in ms)
             _Rs232.WriteTimeout = 500;      // Schreib-Timeout (in ms)
