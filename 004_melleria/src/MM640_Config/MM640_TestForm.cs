@@ -68,7 +68,8 @@ namespace melleria.MM640_Config
             OsSerialDevicePlugIn Device = _SerialControl.OSPlugIn;
             _PlugIn.Device = Device;
             Device.MailBox = _PlugIn.MailBox;
-            Device.Update(_SerialControl.ISetting.UnitId);
+            Device.Setup(Adapter.SerialSetting);
+            Device.Update(Adapter.SerialSetting.UnitId);
             _PlugIn.Functions = _FunctionList;
             _PlugIn.PermittedUnits = (UnitListBase)_Config.UnitList.Clone();
             _PlugIn.Interface = this;
