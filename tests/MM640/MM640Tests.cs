@@ -14,6 +14,7 @@ namespace melleria.Tests.MM640
     /// MM640_Config's plug-in, transmit and command line against the simulated unit
     /// (stubs/unit/unit.py with stubs/mm640/table.json).
     /// </summary>
+    [Collection("Serial device")]
     public class MM640Tests
     {
         [Fact]
@@ -76,6 +77,7 @@ namespace melleria.Tests.MM640
         {
             private static readonly string Root = FindRoot();
             private string _Dir = Path.Combine(Path.GetTempPath(), "mm640-" + Guid.NewGuid().ToString("N"));
+            private string _OldDir = Environment.CurrentDirectory;
             private Process _Unit;
             private OsSerialDevicePlugIn _Device;
             private Os32Plugin _PlugIn;
@@ -83,6 +85,7 @@ namespace melleria.Tests.MM640
             public SimulatedUnit(string Set)
             {
                 Directory.CreateDirectory(_Dir);
+                Environment.CurrentDirectory = _Dir;
                 ProcessStartInfo Info = new ProcessStartInfo("python3", string.Format("{0}/stubs/unit/unit.py --dir {1} --port COM1 --id 11 --table {0}/stubs/mm640/table.json --set {2} --dump {1}/dump.json", Root, _Dir, Set));
                 Info.UseShellExecute = false;
                 Info.RedirectStandardOutput = true;
@@ -107,7 +110,8 @@ namespace melleria.Tests.MM640
             public List<eOs32States> Connect(FunctionList Functions, string Permitted)
             {
                 List<eOs32States> States = new List<eOs32States>();
-                _Device = new OsSerialDevicePlugIn("serial", null, new SerialSetting("ComSetting", Path.Combine(_Dir, "COM1"), "9600", "7Even1", false));
+                _Device = new OsSerialDevicePlugIn();
+                _Device.Setup(new SerialSetting("ComSetting", "COM1", "9600", "7Even1", false));
                 _PlugIn = new Os32Plugin("MM640");
                 _PlugIn.Device = _Device;
                 _Device.MailBox = _PlugIn.MailBox;
@@ -145,6 +149,7 @@ namespace melleria.Tests.MM640
                 }
                 _Unit.Kill();
                 _Unit.WaitForExit();
+                Environment.CurrentDirectory = _OldDir;
                 Directory.Delete(_Dir, true);
             }
 

@@ -241,6 +241,7 @@ namespace melleria.MM640_Config
         public void Offline()
         {
             _PlugIn.Stop();
+            UpdateHeadline("Offline");
         }
         #endregion
 

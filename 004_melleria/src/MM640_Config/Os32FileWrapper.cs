@@ -11,7 +11,7 @@ namespace melleria.MM640_Config
 {
     /// <summary>
     /// Sends parameter reads and writes through a shared mailbox pipe and blocks for each reply.
-    /// All requests are serialised through one static lock. Negative results mean failure: -1000004
+    /// All requests of a wrapper are serialised through its lock. Negative results mean failure: -1000004
     /// means no unit is set, and -1000003 means the send failed or an exception occurred in the
     /// byte read.
     /// </summary>
@@ -22,7 +22,7 @@ namespace melleria.MM640_Config
 
         #region public
 
-        private static object mLockObject;
+        private object mLockObject;
         public delegate void UpdateNameHandler(object sender, string e);
         /// <summary>
         /// Result holds the same status code the matching Read overload returns, and Value is only
@@ -55,7 +55,7 @@ namespace melleria.MM640_Config
         private bool mIsOpen;
         private bool mIsInUse;
         private UnitId mOsFilename;
-        private static MailBoxPipe mMailPipe;
+        private MailBoxPipe mMailPipe;
         private bool _disposed = false;
         private bool _startdisposing = false;
         private AutoResetEvent mAutoEvents;
@@ -1111,8 +1111,6 @@ namespace melleria.MM640_Config
         }
         private void Init()
         {
-            // mLockObject and mMailPipe are static but are replaced on every construction. A
-            // second instance swaps the lock and pipe used by all existing instances.
             mLockObject = new object();
             mIsOpen = false;
             mIsInUse = false;
