@@ -821,7 +821,7 @@ namespace melleria.Devices.Serial
                                 // Unknown. Otherwise the removed device was a different one and
                                 // the state stays. The same rule applies in every state below.
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -912,7 +912,7 @@ namespace melleria.Devices.Serial
                                     // An arrival only matters if the list sent with it contains
                                     // the configured port. NoComPort then builds a new SerialPort
                                     // object for that port.
-                                    if(Txt.Contains(_ComSetting.PortName.ToUpper() + ";"))
+                                    if(Txt.Contains(_ComSetting.PortName))
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.NoComPort);
                                     }
@@ -924,7 +924,7 @@ namespace melleria.Devices.Serial
                                     // present when Error was entered is found too.
                                     if (_PortChecker.GetAvailablePortListe(ref Txt))
                                     {
-                                        if (Txt.Contains(_ComSetting.PortName.ToUpper() + ";"))
+                                        if (Txt.Contains(_ComSetting.PortName))
                                         {
                                             OnSerialDeviceStateChanged(eDeviceState.NoComPort);
                                         }
@@ -945,7 +945,7 @@ namespace melleria.Devices.Serial
                             switch (checkReturn)
                             {
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -992,7 +992,7 @@ namespace melleria.Devices.Serial
                             switch (checkReturn)
                             {
                                 case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                    if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                    if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                     {
                                         OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                     }
@@ -1055,7 +1055,7 @@ namespace melleria.Devices.Serial
                         switch (checkReturnOpen)
                         {
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1206,7 +1206,7 @@ namespace melleria.Devices.Serial
                             // state becomes Unknown without delivering a result. Unknown then
                             // answers the pending _Msg with cError_NoComPort.
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1257,7 +1257,7 @@ namespace melleria.Devices.Serial
                         switch (checkReturnErrorOccurred )
                         {
                             case eDEVICE_CHANGING_EVENTS.DEVICEREMOVECOMPLETE:
-                                if (!Txt.Contains(_ComSetting.PortName.ToUpper() + ";")) // the remove event is from another device
+                                if (!Txt.Contains(_ComSetting.PortName)) // the remove event is from another device
                                 {
                                     OnSerialDeviceStateChanged(eDeviceState.UNKNOWN);
                                 }
@@ -1508,7 +1508,8 @@ namespace melleria.Devices.Serial
         /// <returns></returns>
         public bool Setup(SerialSetting Setting)
         {
-            _ComSetting.PortName = Setting.PortName;
+            // PortName is not copied into _ComSetting. Only the port object takes
+            // Setting.PortName, in SetupRs232.
             _ComSetting.BaudRate = Setting.BaudRate;
             _ComSetting.Setting = Setting.Setting;
             _ComSetting.UnitId = Setting.UnitId;
@@ -2203,7 +2204,7 @@ namespace melleria.Devices.Serial
             {
                 return false;
             }
-            if(NewPortList.Contains(LastComPortName.ToUpper() + ";") == false)
+            if(NewPortList.Contains(LastComPortName) == false)
             {
                 return false;
             }
