@@ -46,6 +46,9 @@ namespace melleria.Tests.Core
         [Fact]
         public void WorkerRunsReportsAndCancels()
         {
+            // A form made on this thread by another test leaves its context here, which only a
+            // message loop would run: the completion is posted to a plain context instead.
+            System.ComponentModel.AsyncOperationManager.SynchronizationContext = new SynchronizationContext();
             var done = new ManualResetEvent(false);
             bool cancelled = false;
             var worker = new BgW((sender, e) =>
