@@ -24,7 +24,7 @@ cp "$here/MM640_Config/Os60_ExternalTool.xml" "$tool"/*.exe "$tool"/*.dll "$tool
 ln -sf "$run/COM1" "$os60/ExternalTools/MM640_Config/COM1"
 (cd "$here/server" && exec python3 -m http.server --bind 127.0.0.1 "$port") > "$run/server.log" 2>&1 &
 server=$!
-python3 "$root/stubs/unit/unit.py" --dir "$run" --port COM1 --id 11 --table "$here/unit.json" \
+python3 "$root/stubs/unit/unit.py" --dir "$run" --port COM1 --id 11 --table "$root/stubs/mm640/table.json" \
     --dump "$run/unit_dump.json" > "$run/unit.log" 2>&1 &
 unit=$!
 trap 'kill $unit $server' EXIT
