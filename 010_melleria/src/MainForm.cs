@@ -171,7 +171,8 @@ namespace melleria
             {
                 // get the first item, and copy it into our form
                 System.Windows.Forms.ToolStripItem TI = os32Interface.StatusStripItems[0];
-                // add this item into our status strip item
+                // add this item into our status strip item (Mono's Add leaves it in the old strip)
+                os32Interface.StatusStripItems.Remove(TI);
                 statusStrip.Items.Add(TI);
 
                 // if we have detect a label then we set the label design
