@@ -1191,6 +1191,10 @@ namespace melleria.Devices.Serial
             try
             {
                 buffer = SerialPort.GetPortNames();
+                // Mono lists only /dev/tty* names; the port checker lists the COMn ports.
+                string Txt = "";
+                if (Environment.OSVersion.Platform == PlatformID.Unix && new OsSerialDevicePlugIn.SerialPortChecker().GetAvailablePortListe(ref Txt))
+                    buffer = Txt.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 if (buffer.Length == 0)
                 {
                     return (null);
