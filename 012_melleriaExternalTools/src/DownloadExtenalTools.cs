@@ -207,7 +207,7 @@ namespace melleria.ExternalTools
         {
             FileInfo MainEXE = new FileInfo(Application.ExecutablePath);
             DirectoryInfo EXEDir = MainEXE.Directory;
-            DirectoryInfo WorkDir = new DirectoryInfo(EXEDir.FullName + "\\DownloadTool");
+            DirectoryInfo WorkDir = new DirectoryInfo(System.IO.Path.Combine(EXEDir.FullName, "DownloadTool"));
             string WorkFileName = System.IO.Path.Combine(WorkDir.FullName, "DownloadTool.exe");
             FileInfo WorkFile = new FileInfo(WorkFileName);
 

@@ -465,7 +465,7 @@ namespace melleria.ExternalTools
 
       private bool StartTool(string ArgumentString)
       {
-         String ToolFileName = _Path + "\\" + _Program;
+         String ToolFileName = System.IO.Path.Combine(_Path, _Program);
          FileInfo fi = new FileInfo(ToolFileName);
 
          if (fi.Exists == false)
@@ -492,7 +492,7 @@ namespace melleria.ExternalTools
 
       private bool StartToolWithAppExit(string ArgumentString)
       {
-         String ToolFileName = _Path + "\\" + _Program;
+         String ToolFileName = System.IO.Path.Combine(_Path, _Program);
          FileInfo fi = new FileInfo(ToolFileName);
 
          if (fi.Exists == false)

@@ -339,8 +339,8 @@ namespace melleria.ExternalTools
             DirectoryInfo dirSource = _exeFile.Directory;
             DirectoryInfo dirInst = new DirectoryInfo(dirSource.FullName + "\\updater");
             String folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            DirectoryInfo dirTarget = new DirectoryInfo(folderPath + "\\Os60");
-            DirectoryInfo dirUpdater = new DirectoryInfo(dirTarget.FullName + "\\updater");
+            DirectoryInfo dirTarget = new DirectoryInfo(System.IO.Path.Combine(folderPath, "Os60"));
+            DirectoryInfo dirUpdater = new DirectoryInfo(System.IO.Path.Combine(dirTarget.FullName, "updater"));
             if (dirUpdater.Exists == false)
             {
                dirUpdater.Create();
@@ -350,7 +350,7 @@ namespace melleria.ExternalTools
             FileInfo fiConfig = CopyFile(new FileInfo(dirInst.FullName + "\\Os60Update.xml"), dirUpdater.FullName + "\\Os60Update.xml",true);
             // If the executable copy is null, reading its FullName below throws and the catch
             // reports the error.
-            FileInfo fiExe = CopyFile(new FileInfo(dirInst.FullName + "\\Os60Updater.exe"), dirUpdater.FullName + "\\Os60Updater.exe",true);
+            FileInfo fiExe = CopyFile(new FileInfo(dirInst.FullName + "\\Os60Updater.exe"), System.IO.Path.Combine(dirUpdater.FullName, "Os60Updater.exe"),true);
             FileInfo fiManifest = CopyFile(new FileInfo(dirInst.FullName + "\\Os60Updater.exe.manifest"), dirUpdater.FullName + "\\Os60Updater.exe.manifest", true);
 
             _RunInformation = "";

@@ -180,7 +180,7 @@ namespace melleria.Update
         {
             if ( url.AbsolutePath.EndsWith ( filename ) )
             {
-                string pathUrl = url.Scheme + "://" + url.Host;
+                string pathUrl = url.Scheme + "://" + url.Authority;
 
                 for ( int i = 0; i < url.Segments.Length - 1; i++ )
                     pathUrl += url.Segments[i];
@@ -188,7 +188,7 @@ namespace melleria.Update
                 return new Uri ( pathUrl );
             }
 
-            return new Uri(url.Scheme + "://" + url.Scheme + url.AbsolutePath);
+            return new Uri(url.Scheme + "://" + url.Authority + url.AbsolutePath);
         }
 
         public bool ReadXml ()

@@ -832,7 +832,7 @@ namespace melleria.Update
 
             // The server is checked first. On failure, nothing in the working folder or the lists
             // is touched.
-            if (_UpdaterTool.SourceData.CheckConnection())
+            if (_UpdaterTool != null && _UpdaterTool.SourceData.CheckConnection())
             {
                 lvwDowloadInfo.Items.Add("----> The update server was found");
                 // The working folder and the source view are emptied before a new list is fetched.
@@ -864,7 +864,8 @@ namespace melleria.Update
                 errorItem.ForeColor = Color.Red;
                 lvwDowloadInfo.Items.Add(errorItem);
 
-                errorItem = new ListViewItem("----> Source: " + _UpdaterTool.SourceData.ConfigFileUrl.AbsoluteUri);
+                if (_UpdaterTool != null)
+                    lvwDowloadInfo.Items.Add("----> Source: " + _UpdaterTool.SourceData.ConfigFileUrl.AbsoluteUri);
                 
                 lvwDowloadInfo.Items.Add("--> Press the >Exit< button for restarting of the OS 60 application ..");
 
