@@ -18,8 +18,7 @@ os60="$HOME/Os60"
 mkdir -p "$os60/Data/Configs" "$os60/ExternalTools/MM640_Config"
 sed "s/PORT/$port/g" "$here/Configs/Os60Config.xml" > "$os60/Data/Configs/Os60Config.xml"
 cp "$here/Configs/Os60.ico" "$here/Configs/Os60.png" "$os60/Data/Configs/"
-cp "$here/MM640_Config/Os60_ExternalTool.xml" "$tool"/*.exe "$tool"/*.dll "$tool"/*.config \
-    "$tool"/*.so "$os60/ExternalTools/MM640_Config/" 2>/dev/null || true
+cp -r "$tool"/. "$here/MM640_Config/Os60_ExternalTool.xml" "$os60/ExternalTools/MM640_Config/"
 # The tool runs in its own folder and opens COM1 there.
 ln -sf "$run/COM1" "$os60/ExternalTools/MM640_Config/COM1"
 (cd "$here/server" && exec python3 -m http.server --bind 127.0.0.1 "$port") > "$run/server.log" 2>&1 &
