@@ -13,6 +13,8 @@ using Xunit;
 
 namespace melleria.Tests.Download
 {
+    using MainForm = melleria.DownloadTool.MainForm;
+
     /// <summary>
     /// DownloadTool's jobs through its MainForm against stubs/download, served on 127.0.0.1:8765
     /// as the shipped Os60_DownloadTool.xml names it. MainForm reads that file from

@@ -34,6 +34,8 @@ namespace melleria.Tests.Serial
         {
             Directory.CreateDirectory(_Dir);
             Environment.CurrentDirectory = _Dir;
+            // Another port of the machine, so that the control finds a port list without the unit.
+            Process.Start(new ProcessStartInfo("ln", "-s /dev/null COM2") { UseShellExecute = false }).WaitForExit();
         }
 
         public void Dispose()

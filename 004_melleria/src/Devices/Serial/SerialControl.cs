@@ -1240,7 +1240,8 @@ namespace melleria.Devices.Serial
             bool Has = false;
             try
             {
-                int ComPorts = SerialPort.GetPortNames().Length;
+                // The same list as the combo box; no list (null) throws and gives false.
+                int ComPorts = GetPortName().Length;
 
                 if (ComPorts != 0)
                 {
