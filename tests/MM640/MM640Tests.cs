@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using melleria.Devices.Serial;
 using melleria.MM640_Config;
 using melleria.MMConfigfile;
@@ -66,6 +68,42 @@ namespace melleria.Tests.MM640
                 List<eOs32States> States = Unit.Connect(Unit.NewFunctions(), "MM640");
                 Assert.Contains(eOs32States.cCONNECTING, States);
                 Assert.DoesNotContain(eOs32States.cRUNNING, States);
+            }
+        }
+
+        [Fact]
+        public void SerialSettingsChangedInTheFormReachSerial1XmlAndThePort()
+        {
+            using (SimulatedUnit Unit = new SimulatedUnit("98=MM640"))
+            {
+                bool Enabled = false;
+                int BaudRate = 0;
+                string Xml = null;
+                Thread Ui = new Thread(() =>
+                {
+                    MM640_TestForm Form = new MM640_TestForm();
+                    Form.Shown += (sender, e) =>
+                    {
+                        // As the user does: show the settings, close the port, pick 19200, Change.
+                        SerialControl Serial = Form.Controls.OfType<SerialControl>().Single();
+                        Serial.Visible = true;
+                        Serial.PortClose();
+                        ((ComboBox)Serial.Controls.Find("cboBaudRate", true)[0]).SelectedItem = "19200";
+                        ToolStripItem Change = ((ToolStrip)Serial.Controls.Find("toolStripMain", true)[0]).Items["tsBtnChange"];
+                        Enabled = Change.Enabled;
+                        Change.PerformClick();
+                        BaudRate = Serial.OSPlugIn.Rs232.BaudRate;
+                        Xml = File.ReadAllText(Path.Combine(Application.StartupPath, "Serial1.xml"));
+                        Form.Close();
+                    };
+                    Application.Run(Form);
+                });
+                Ui.SetApartmentState(ApartmentState.STA);
+                Ui.Start();
+                Assert.True(Ui.Join(20000));
+                Assert.True(Enabled);
+                Assert.Equal(19200, BaudRate);
+                Assert.Contains("Baudrate=\"19200\"", Xml);
             }
         }
 

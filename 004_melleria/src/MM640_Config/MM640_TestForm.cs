@@ -74,7 +74,9 @@ namespace melleria.MM640_Config
             _PlugIn.PermittedUnits = (UnitListBase)_Config.UnitList.Clone();
             _PlugIn.Interface = this;
 
-            Load += (sender, e) => Connect();
+            // SerialControl's handle exists from its constructor (device notifications); Mono puts
+            // it into the form only when the form's handle exists too, so it is added on Load.
+            Load += (sender, e) => { Controls.Add(_SerialControl); Controls.SetChildIndex(_SerialControl, 1); Connect(); };
             FormClosing += (sender, e) => { Offline(); _SerialControl.OSPlugIn.Stop(); };
         }
 
@@ -83,7 +85,7 @@ namespace melleria.MM640_Config
         {
             melleria.PlugIn.Os60Colors Colors = new melleria.PlugIn.Os60Colors();
             Text = _Config.FullName + (_Config.CompanyInfo.Name.Length > 0 ? " - " + _Config.CompanyInfo.Name : "");
-            ClientSize = new Size(820, 780);
+            ClientSize = new Size(880, 780);
             BackColor = Color.White;
 
             _HeadLine.Dock = DockStyle.Top;
@@ -117,6 +119,8 @@ namespace melleria.MM640_Config
             _StatusLabel.Text = "0x00000000";
             _StatusLabel.ToolTipText = "Relay status";
             _StatusStrip.Items.Add(_StatusLabel);
+            // SerialControl updates its toolbar and inputs only through labels that sit on a strip.
+            _StatusStrip.Items.AddRange(new ToolStripItem[] { _SerialControl.TssLabelState, _SerialControl.TssLabelConfig, _SerialControl.TssLabelInfo });
 
             _SerialControl.Dock = DockStyle.Right;
             _SerialControl.Visible = false;
@@ -124,7 +128,6 @@ namespace melleria.MM640_Config
             _Body.AutoScroll = true;
 
             Controls.Add(_Body);
-            Controls.Add(_SerialControl);
             Controls.Add(_StatusStrip);
             Controls.Add(_ToolStrip);
             Controls.Add(_HeadLine);
@@ -172,6 +175,8 @@ namespace melleria.MM640_Config
                 {
                     CheckBoxLists Column = F.CheckBoxes[k];
                     Column.Text = (k + 1).ToString();
+                    Column.Label.AutoSize = false;
+                    Column.Label.Size = new Size(20, 18);
                     Column.StatusLabel = _WordLabels[k];
                     _Body.Controls.AddRange(Column.CheckBoxes);
                     _Body.Controls.Add(Column.Label);

@@ -1521,8 +1521,8 @@ namespace melleria.Devices.Serial
         }
 
         /// <summary>
-        /// Applies the combo box choices to the stored setting and the port without opening it. The
-        /// plug-in FileName is taken from the setting's UnitId, not from the selected id.
+        /// Applies the combo box choices to the stored setting, Serial1.xml and the port without
+        /// opening it. The plug-in FileName is taken from the setting's UnitId, not from the selected id.
         /// </summary>
         private void ChangeSettings()
         {
@@ -1536,6 +1536,7 @@ namespace melleria.Devices.Serial
             OSPlugIn.FileName = _ActuelSetting.UnitId;
 
             ConvertSettings(_ActuelSetting);
+            _SerialConfig.Save();
 
             mtssLabelConfig.Text = _ActuelSetting.ToString();
             mtssLabelInfo.Text = "UnitId: " + _UnitId.Id.ToString();
