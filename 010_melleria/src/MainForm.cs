@@ -683,13 +683,14 @@ namespace melleria
         }
 
         /// <summary>
-        /// Returns the part after the first colon; a setting without a colon makes the index throw.
+        /// Returns the part after the first colon in the tools' form "baudrate;setting" (the
+        /// device shows it as "baudrate,setting"); a setting without a colon makes the index throw.
         /// </summary>
         private string GetSettings()
         {
             string Port = os32Interface.OSPlugIn.Device.CurrentSetting;
             string[] temp = Port.Split(':');
-            return temp[1].Trim();
+            return temp[1].Trim().Replace(',', ';');
         }
 
         private string GetStatusStripValue(string Name)

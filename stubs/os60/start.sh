@@ -33,3 +33,5 @@ cd "$run"
 LD_PRELOAD="$bin/libmodemlines.so" mono "$bin/Os60.exe" &
 prog=$!
 wait $prog
+# Update Documents' Exit restarts Os60 (Application.Restart): unit and server stay while it runs.
+while pgrep -f "$bin/Os60.exe" > /dev/null; do sleep 1; done

@@ -223,7 +223,11 @@ namespace melleria.Os32PlugIns
         {
             SerialControl Serial = (SerialControl)sender;
             if (_ShowTool != null && !Serial.Visible && Serial.Parent != null)
+            {
+                // The device saves the settings left in use to Serial1.xml.
+                _OSPlugIn.Device.SaveSettings(_OSPlugIn.Device.GetCurrentSetting());
                 _ShowTool(Serial);
+            }
         }
 
         /// <summary>

@@ -411,6 +411,7 @@ namespace melleria.Update
         private ListViewItem _ListViewItem = null;
         private BgW _BgWDownload = null;
         private bool _IsdownLoading = false;
+        private bool _IsDownloadFailed = false;
         private object _Mutex = new object();
         private UpdateConfigParameterList _ConfigParameterList = null;
         #endregion ownValue
@@ -1638,6 +1639,8 @@ namespace melleria.Update
                                         _ListViewItem = (ListViewItem)file.Tag;
                                         file.DownloadEvents.DownLoadProgress += new EventHandler<DownLoadProgressArgs>(DownloadEvents_DownLoadProgress);
                                         file.DownloadEvents.DownloadEnd += new EventHandler<EventArgs>(DownloadEvents_DownloadEnd);
+                                        file.DownloadEvents.DownloadError += new EventHandler<ErrorEventArgs>(DownloadEvents_DownloadError);
+                                        _IsDownloadFailed = false;
                                         _IsdownLoading = true;
                                         file.Download();
                                         // Waits for this file's transfer to end before the copy
@@ -1645,6 +1648,12 @@ namespace melleria.Update
                                         while (_IsdownLoading)
                                         {
                                             Thread.Sleep(10);
+                                        }
+                                        // A failed transfer is neither copied nor recorded.
+                                        if (_IsDownloadFailed)
+                                        {
+                                            AsyncUpdate(_ListViewItem, file.Name + " download failed");
+                                            continue;
                                         }
                                         AsyncUpdate(_ListViewItem, file.Name + " downloaded");
 
@@ -1725,12 +1734,19 @@ namespace melleria.Update
                                             _ListViewItem = (ListViewItem)file.Tag;
                                             file.DownloadEvents.DownLoadProgress += new EventHandler<DownLoadProgressArgs>(DownloadEvents_DownLoadProgress);
                                             file.DownloadEvents.DownloadEnd += new EventHandler<EventArgs>(DownloadEvents_DownloadEnd);
+                                            file.DownloadEvents.DownloadError += new EventHandler<ErrorEventArgs>(DownloadEvents_DownloadError);
+                                            _IsDownloadFailed = false;
                                             _IsdownLoading = true;
                                             file.Download();
                                             // Same one-at-a-time wait as in the other branches.
                                             while (_IsdownLoading)
                                             {
                                                 Thread.Sleep(10);
+                                            }
+                                            if (_IsDownloadFailed)
+                                            {
+                                                AsyncUpdate(_ListViewItem, file.Name + " download failed");
+                                                continue;
                                             }
                                             AsyncUpdate(_ListViewItem, file.Name + " downloaded");
 
@@ -1823,6 +1839,14 @@ namespace melleria.Update
             {
                 _IsdownLoading = false;
             }
+        }
+
+        /// <summary>
+        /// Marks the current file's transfer as failed; it comes before the transfer's end.
+        /// </summary>
+        private void DownloadEvents_DownloadError(object sender, ErrorEventArgs e)
+        {
+            _IsDownloadFailed = true;
         }
 
         private void DownloadEvents_DownLoadProgress(object sender, DownLoadProgressArgs e)
