@@ -1,5 +1,11 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using melleria.Os32PlugIns;
 using melleria.Update;
 using Xunit;
@@ -28,6 +34,299 @@ namespace melleria.Tests.Os60
             MethodInfo GetRootUri = typeof(UpdateDataWeb).GetMethod("GetRootUri", BindingFlags.NonPublic | BindingFlags.Instance);
             Uri Root = (Uri)GetRootUri.Invoke(Web, new object[] { new Uri("http://127.0.0.1:8000/Data/Docs/Os60FileListDocs.xml"), "Os60FileListDocs.xml" });
             Assert.Equal("http://127.0.0.1:8000/Data/Docs/", Root.AbsoluteUri);
+        }
+    }
+
+    /// <summary>
+    /// Os60's jobs as the program joins them: MainForm with its unit pane against the simulated
+    /// unit (stubs/unit/unit.py, family MM640, on a pty linked as COM1 in the test's working
+    /// folder), and frmUpdate against an update server on 127.0.0.1:8766. Forms live on a
+    /// message-loop thread; the serial plug-in keeps static state, hence the collection.
+    /// </summary>
+    [Collection("Serial device")]
+    public class Os60JobTests : IDisposable
+    {
+        private static readonly string Root = FindRoot();
+        private static Control _Ui;
+        private readonly string _Dir = Path.Combine(Path.GetTempPath(), "os60-" + Guid.NewGuid().ToString("N"));
+        private readonly string _OldDir = Environment.CurrentDirectory;
+        private readonly string _Os60 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Os60");
+        private Process _Unit;
+        private Form _Form;
+
+        public Os60JobTests()
+        {
+            Directory.CreateDirectory(_Dir);
+            Environment.CurrentDirectory = _Dir;
+        }
+
+        public void Dispose()
+        {
+            if (_Form is MainForm)
+            {
+                Os32UnitPlugIn PlugIn = Pane().OSPlugIn;
+                Ui().Invoke(new Action(Pane().DisConnecting));
+                PlugIn.Device.Stop();
+                SpinWait.SpinUntil(() => !PlugIn.Device.IsWorking, 5000);
+                PlugIn.Device.Dispose();
+            }
+            if (_Form != null)
+                Ui().Invoke(new Action(_Form.Dispose));
+            if (_Unit != null)
+            {
+                _Unit.Kill();
+                _Unit.WaitForExit();
+            }
+            Environment.CurrentDirectory = _OldDir;
+            Directory.Delete(_Dir, true);
+            if (Directory.Exists(Path.Combine(_Os60, "Data")))
+                Directory.Delete(Path.Combine(_Os60, "Data"), true);
+            foreach (string Tool in new[] { "T640", "T100" })
+                if (Directory.Exists(Path.Combine(_Os60, "ExternalTools", Tool)))
+                    Directory.Delete(Path.Combine(_Os60, "ExternalTools", Tool), true);
+        }
+
+        // O1: the main window makes the Documents\Os60 tree, reads Os60Config.xml and merges the
+        // unit pane's menu and status items.
+        [Fact]
+        public void MainFormStartsWithFoldersConfigAndUnitPane()
+        {
+            Directory.CreateDirectory(Path.Combine(_Os60, "Data", "Configs"));
+            File.WriteAllText(Path.Combine(_Os60, "Data", "Configs", "Os60Config.xml"), File.ReadAllText(Path.Combine(Root, "stubs/os60/Configs/Os60Config.xml")).Replace("PORT", "8766"));
+            File.Copy(Path.Combine(Root, "stubs/os60/Configs/Os60.ico"), Path.Combine(_Os60, "Data", "Configs", "Os60.ico"));
+            File.Copy(Path.Combine(Root, "stubs/os60/Configs/Os60.png"), Path.Combine(_Os60, "Data", "Configs", "Os60.png"));
+            StartUnit();
+            StartMainForm();
+
+            Assert.True(Directory.Exists(Path.Combine(_Os60, "Monitoring", "Monitor", "SafetyFiles")));
+            Assert.True(Directory.Exists(Path.Combine(_Os60, "ExternalTools")));
+            Assert.Equal("07", Pane().OSPlugIn.CompanyId);
+            MenuStrip Menu = (MenuStrip)Field(_Form, "menuStrip");
+            Assert.Same(Pane().MenuDevice, Menu.Items[1]);
+            StatusStrip Status = (StatusStrip)Field(_Form, "statusStrip");
+            Assert.Contains(Pane().OSPlugIn.SerialControl.TssLabelConfig, Status.Items.Cast<ToolStripItem>());
+            Assert.Empty(Pane().StatusStripItems);
+            Assert.StartsWith("OS 6.0", _Form.Text);
+        }
+
+        // O2: the unit pane connects to the unit, reads its family and fills Tools with that
+        // family's external tools; disconnecting releases the port.
+        [Fact]
+        public void UnitPaneConnectsAndFiltersToolsForTheFamily()
+        {
+            WriteTool("T640", "MM640");
+            WriteTool("T100", "XY100");
+            StartUnit();
+            StartMainForm();
+
+            Assert.True(SpinWait.SpinUntil(() => Pane().OSPlugIn.State == eOs32States.Parameter, 10000));
+            Assert.Equal("MM640", Pane().OSPlugIn.Unit);
+            ToolStripMenuItem Tools = (ToolStripMenuItem)Field(_Form, "toolStripMenuItemTools");
+            Func<string, ToolStripItem> Entry = Text => Tools.DropDownItems.Cast<ToolStripItem>().First(Item => Item.Text == Text);
+            Assert.True(SpinWait.SpinUntil(() => (bool)Ui().Invoke(new Func<bool>(() => Entry("T640 entry").Available)), 5000));
+            Assert.False((bool)Ui().Invoke(new Func<bool>(() => Entry("T100 entry").Available)));
+
+            Ui().Invoke(new Action(Pane().DisConnecting));
+            Assert.Equal(eOs32States.Unknown, Pane().OSPlugIn.State);
+            Assert.False(Pane().OSPlugIn.Device.IsOpen);
+        }
+
+        // O5: the update form fetches the server's document list, downloads the newer documents
+        // into Data\Docs and records them in the local list.
+        [Fact]
+        public void UpdateDocumentsDownloadsAndRecordsTheServersDocuments()
+        {
+            using (UpdateServer Server = new UpdateServer(Path.Combine(Root, "stubs/os60/server")))
+            {
+                frmUpdate Update = CheckForUpdate();
+                Assert.True(SpinWait.SpinUntil(() => Button(Update, "tsbtnDownloadNewer").Enabled, 10000));
+                Ui().Invoke(new Action(Button(Update, "tsbtnDownloadNewer").PerformClick));
+
+                string Docs = Path.Combine(_Dir, "Os60", "Data", "Docs");
+                Assert.True(SpinWait.SpinUntil(() => LocalList().Contains("MM640_Relays.txt") && LocalList().Contains("Os60_Manual.txt"), 10000));
+                Assert.Equal(File.ReadAllText(Path.Combine(Root, "stubs/os60/server/Data/Docs/Os60_Manual.txt")), File.ReadAllText(Path.Combine(Docs, "Os60_Manual.txt")));
+            }
+        }
+
+        // O5, the server's list missing: the form says so and records nothing.
+        [Fact]
+        public void UpdateDocumentsWithoutTheServersListSaysSo()
+        {
+            using (UpdateServer Server = new UpdateServer(_Dir))
+            {
+                frmUpdate Update = CheckForUpdate();
+                Assert.True(SpinWait.SpinUntil(() => InfoLines(Update).Any(Line => Line.Contains("could not connect to the update server")), 10000));
+                Assert.False(Button(Update, "tsbtnDownloadNewer").Enabled);
+                Assert.DoesNotContain("<File", LocalList());
+            }
+        }
+
+        // A download that fails after the check (server gone) is neither copied nor recorded as
+        // a current document.
+        [Fact]
+        public void FailedDownloadIsNotRecorded()
+        {
+            using (UpdateServer Server = new UpdateServer(Path.Combine(Root, "stubs/os60/server")))
+            {
+                frmUpdate Update = CheckForUpdate();
+                Assert.True(SpinWait.SpinUntil(() => Button(Update, "tsbtnDownloadNewer").Enabled, 10000));
+                Server.Fail = true;
+                Ui().Invoke(new Action(Button(Update, "tsbtnDownloadNewer").PerformClick));
+
+                Assert.True(SpinWait.SpinUntil(() => !((melleria.Threading.BgW)Field(Update, "_BgWDownload")).IsBusy, 10000));
+                Assert.DoesNotContain("<File", LocalList());
+                Assert.False(File.Exists(Path.Combine(_Dir, "Os60", "Data", "Docs", "Os60_Manual.txt")));
+            }
+        }
+
+        /// <summary>Shows the update form for the documents of a target under the test folder and checks the server.</summary>
+        private frmUpdate CheckForUpdate()
+        {
+            frmUpdate Update = null;
+            Ui().Invoke(new Action(() =>
+            {
+                Update = new frmUpdate();
+                Update.InitConfigParameterList(new Uri("http://127.0.0.1:8766/"), new DirectoryInfo(_Dir), new DirectoryInfo(Path.Combine(_Dir, "Os60")));
+                Update.SetUpdateConfiguration(eUpdateConfiguration.eDocumentenUpdate);
+                Update.Show();
+            }));
+            _Form = Update;
+            Ui().Invoke(new Action(Button(Update, "toolStripButtonCheckforUpdates").PerformClick));
+            return Update;
+        }
+
+        private string LocalList()
+        {
+            string List = Path.Combine(_Dir, "Os60", "Data", "Docs", "Os60FileListDocs.xml");
+            return File.Exists(List) ? File.ReadAllText(List) : "";
+        }
+
+        private string[] InfoLines(frmUpdate Update)
+        {
+            return (string[])Ui().Invoke(new Func<string[]>(() => ((ListView)Field(Update, "lvwDowloadInfo")).Items.Cast<ListViewItem>().Select(Item => Item.Text).ToArray()));
+        }
+
+        private static ToolStripButton Button(Form Owner, string Name)
+        {
+            return (ToolStripButton)Field(Owner, Name);
+        }
+
+        private void WriteTool(string Name, string Units)
+        {
+            string Dir = Path.Combine(_Os60, "ExternalTools", Name);
+            Directory.CreateDirectory(Dir);
+            File.WriteAllText(Path.Combine(Dir, Name + ".exe"), "");
+            File.WriteAllText(Path.Combine(Dir, "Os60_ExternalTool.xml"), "<Os60><Tool Program=\"" + Name + ".exe\" MenuEntry=\"" + Name + " entry\" UnitList=\"" + Units
+                + "\" Arguments=\"/COMPORT\" PreCondition=\"DISCONNECTING\" PostCondition=\"ENABLE\" ToolType=\"External\" CloseOs60=\"false\" /></Os60>");
+        }
+
+        private void StartMainForm()
+        {
+            Ui().Invoke(new Action(() =>
+            {
+                _Form = new MainForm();
+                _Form.Show();
+            }));
+        }
+
+        private Os32Interface Pane()
+        {
+            return (Os32Interface)Field(_Form, "os32Interface");
+        }
+
+        private static object Field(object Owner, string Name)
+        {
+            return Owner.GetType().GetField(Name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Owner);
+        }
+
+        /// <summary>Starts the simulated MM640 unit (id 11) and waits for its COM1 link.</summary>
+        private void StartUnit()
+        {
+            ProcessStartInfo Info = new ProcessStartInfo("python3", string.Format("{0}/stubs/unit/unit.py --dir {1} --port COM1 --id 11 --table {0}/stubs/mm640/table.json", Root, _Dir));
+            Info.UseShellExecute = false;
+            Info.EnvironmentVariables.Remove("LD_PRELOAD");
+            _Unit = Process.Start(Info);
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(_Dir, "COM1")), 5000));
+        }
+
+        /// <summary>
+        /// A message-loop thread for the forms, as a program's window thread. Its context posts
+        /// there (the update form's workers report through it): Mono's forms context posts to the
+        /// thread that first made one, in the test host another, and a new control puts it back.
+        /// </summary>
+        private static Control Ui()
+        {
+            if (_Ui == null)
+            {
+                ManualResetEvent Ready = new ManualResetEvent(false);
+                Thread Loop = new Thread(() =>
+                {
+                    WindowsFormsSynchronizationContext.AutoInstall = false;
+                    SynchronizationContext.SetSynchronizationContext(new UiContext());
+                    _Ui = new Control();
+                    _Ui.CreateControl();
+                    Ready.Set();
+                    Application.Run();
+                });
+                Loop.IsBackground = true;
+                Loop.SetApartmentState(ApartmentState.STA);
+                Loop.Start();
+                Ready.WaitOne();
+            }
+            return _Ui;
+        }
+
+        private sealed class UiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback Callback, object State)
+            {
+                _Ui.BeginInvoke(Callback, State);
+            }
+        }
+
+        private static string FindRoot()
+        {
+            string Dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(Dir, "melleria.sln")))
+                Dir = Path.GetDirectoryName(Dir.TrimEnd('/'));
+            return Dir;
+        }
+
+        /// <summary>Serves a folder on 127.0.0.1:8766; with Fail set it answers 500.</summary>
+        private sealed class UpdateServer : IDisposable
+        {
+            private readonly HttpListener _Listener = new HttpListener();
+            public volatile bool Fail;
+
+            public UpdateServer(string Folder)
+            {
+                _Listener.Prefixes.Add("http://127.0.0.1:8766/");
+                _Listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext C = _Listener.GetContext();
+                            string File = Path.Combine(Folder, Uri.UnescapeDataString(C.Request.Url.AbsolutePath).TrimStart('/'));
+                            C.Response.StatusCode = Fail ? 500 : System.IO.File.Exists(File) ? 200 : 404;
+                            if (C.Response.StatusCode == 200)
+                            {
+                                byte[] Data = System.IO.File.ReadAllBytes(File);
+                                C.Response.OutputStream.Write(Data, 0, Data.Length);
+                            }
+                            C.Response.Close();
+                        }
+                    }
+                    catch { }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose()
+            {
+                _Listener.Close();
+            }
         }
     }
 }
