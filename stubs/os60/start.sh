@@ -32,6 +32,6 @@ sleep 1
 cd "$run"
 LD_PRELOAD="$bin/libmodemlines.so" mono "$bin/Os60.exe" &
 prog=$!
-wait $prog
+wait $prog || true
 # Update Documents' Exit restarts Os60 (Application.Restart): unit and server stay while it runs.
 while pgrep -f "$bin/Os60.exe" > /dev/null; do sleep 1; done
