@@ -441,7 +441,25 @@ namespace melleria
             {
                 WebString = "http://" + WebString;
             }
-            Process.Start(WebString);
+            OpenInShell(WebString);
+        }
+
+        /// <summary>
+        /// Opens a folder or web page with the desktop's opener. Mono on Linux no longer hands
+        /// either to xdg-open itself; a folder that does not exist throws, as it does on Windows.
+        /// </summary>
+        private static Process OpenInShell(string Target)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+            {
+                return Process.Start(Target);
+            }
+            Target = Target.Replace('\\', '/');
+            if (!Target.StartsWith("http") && !Directory.Exists(Target))
+            {
+                throw new DirectoryNotFoundException(Target);
+            }
+            return Process.Start("xdg-open", "\"" + Target + "\"");
         }
 
         private void toolStripMenuItemAutoConnect_Click(object sender, EventArgs e)
@@ -1089,7 +1107,7 @@ namespace melleria
             try
             {
                 Process myProcess;
-                myProcess = Process.Start(adir);
+                myProcess = OpenInShell(adir);
             }
             catch(System.Exception ex)
             {
@@ -1230,7 +1248,7 @@ namespace melleria
             try
             {
                 Process myProcess;
-                myProcess = Process.Start(AppDirectory);
+                myProcess = OpenInShell(AppDirectory);
             }
             catch (System.Exception ex)
             {
