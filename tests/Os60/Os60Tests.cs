@@ -53,6 +53,7 @@ namespace melleria.Tests.Os60
         private readonly string _Os60 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Os60");
         private Process _Unit;
         private Form _Form;
+        private string _LaidOut;
 
         public Os60JobTests()
         {
@@ -81,6 +82,11 @@ namespace melleria.Tests.Os60
             Directory.Delete(_Dir, true);
             if (Directory.Exists(Path.Combine(_Os60, "Data")))
                 Directory.Delete(Path.Combine(_Os60, "Data"), true);
+            if (_LaidOut != null)
+                Directory.Delete(_LaidOut, true);
+            if (Directory.Exists(Path.Combine(_Os60, "updater")))
+                Directory.Delete(Path.Combine(_Os60, "updater"), true);
+            File.Delete(new melleria.Devices.Serial.SerialConfig2().FullFilePath.Replace('\\', '/'));
             foreach (string Tool in new[] { "T640", "T100" })
                 if (Directory.Exists(Path.Combine(_Os60, "ExternalTools", Tool)))
                     Directory.Delete(Path.Combine(_Os60, "ExternalTools", Tool), true);
@@ -177,6 +183,123 @@ namespace melleria.Tests.Os60
                 Assert.DoesNotContain("<File", LocalList());
                 Assert.False(File.Exists(Path.Combine(_Dir, "Os60", "Data", "Docs", "Os60_Manual.txt")));
             }
+        }
+
+        // O3: Device > Serial settings shows the SerialControl in the left panel; a baud rate
+        // changed there is in use and in Serial1.xml once the menu closes the control again.
+        [Fact]
+        public void SerialSettingsShownFromDeviceMenuAndSavedOnClose()
+        {
+            StartUnit();
+            StartMainForm();
+            Assert.True(SpinWait.SpinUntil(() => Pane().OSPlugIn.State == eOs32States.Parameter, 10000));
+            melleria.Devices.Serial.SerialControl Serial = Pane().OSPlugIn.SerialControl;
+            Action<string> Click = Name => Ui().Invoke(new Action(((ToolStripMenuItem)Field(Pane(), Name)).PerformClick));
+            Click("_MenuDisConnect");
+            Click("_MenuSerialSettings");
+            Assert.Same(((SplitContainer)Field(_Form, "splitContainer")).Panel1, Serial.Parent);
+
+            ToolStripButton Change = (ToolStripButton)Field(Serial, "tsBtnChange");
+            Assert.True(Change.Enabled);
+            Ui().Invoke(new Action(() => ((ComboBox)Field(Serial, "cboBaudRate")).SelectedItem = "19200"));
+            Ui().Invoke(new Action(Change.PerformClick));
+            Click("_MenuSerialSettings");
+            Assert.Null(Serial.Parent);
+            Assert.Equal("COM1: 19200,7Even1", Pane().OSPlugIn.Device.CurrentSetting);
+            Assert.Equal("19200", new melleria.Devices.Serial.SerialConfig2().SerialSettings.ActuelSetting.BaudRate);
+        }
+
+        // O4: Help > Web Page and Show help hand the company page and the Docs folder to the
+        // desktop's opener (xdg-open, which passes them to $BROWSER without a desktop).
+        [Fact]
+        public void HelpOpensWebPageAndDocsFolder()
+        {
+            Directory.CreateDirectory(Path.Combine(_Os60, "Data", "Configs"));
+            File.WriteAllText(Path.Combine(_Os60, "Data", "Configs", "Os60Config.xml"), "<Os60><Company CompanyId=\"07\" Name=\"T\" WebPage=\"www.example.com\" /></Os60>");
+            Environment.SetEnvironmentVariable("BROWSER", Recorder("browser"));
+            StartUnit();
+            StartMainForm();
+
+            Ui().Invoke(new Action(((ToolStripMenuItem)Field(_Form, "webPageToolStripMenuItem")).PerformClick));
+            Assert.True(SpinWait.SpinUntil(() => Recorded("browser").Contains("http://www.example.com"), 10000));
+            // Without the Docs folder the opener is not started; the warning box says so.
+            ToolStripMenuItem ShowHelp = (ToolStripMenuItem)Field(_Form, "hilfeAnzeigenToolStripMenuItem");
+            Ui().BeginInvoke(new Action(ShowHelp.PerformClick));
+            Func<Form> Warning = () => (Form)Ui().Invoke(new Func<Form>(() => Application.OpenForms.Cast<Form>().FirstOrDefault(F => F.Text == "Warning")));
+            Assert.True(SpinWait.SpinUntil(() => Warning() != null, 10000));
+            Ui().Invoke(new Action(Warning().Close));
+            Directory.CreateDirectory(Path.Combine(_Os60, "Data", "Docs"));
+            Ui().Invoke(new Action(ShowHelp.PerformClick));
+            Assert.True(SpinWait.SpinUntil(() => Recorded("browser").Contains(Path.Combine(_Os60, "Data", "Docs")), 10000));
+            Assert.Equal(2, Recorded("browser").Trim().Split('\n').Length);
+        }
+
+        // O6: Help > Update Os 6.0 copies the updater from updater\ beside the exe into
+        // Documents\Os60\updater, starts it with its arguments there and removes the copy.
+        [Fact]
+        public void UpdateOs60StartsTheCopiedUpdater()
+        {
+            LayOut("updater");
+            StartUnit();
+            StartMainForm();
+            ToolStripMenuItem Help = (ToolStripMenuItem)Field(_Form, "helpToolStripMenuItem");
+            Ui().Invoke(new Action(Help.DropDownItems.Cast<ToolStripItem>().First(Item => Item.Text == "Update Os 6.0").PerformClick));
+
+            string Log = Path.Combine(_Os60, "updater", "Os60Updater.log");
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(Log) && !File.Exists(Path.Combine(_Os60, "updater", "Os60Updater.exe")), 20000));
+            Assert.Contains("arguments=/update=true /test=true", File.ReadAllText(Log));
+        }
+
+        // O7, O8: a Tools entry of the connected unit's family starts its tool with the port,
+        // settings, unit id, program and restart; the Download Tool entry is there when
+        // DownloadTool\ lies beside the exe.
+        [Fact]
+        public void ToolsEntryStartsToolWithUnitArgumentsAndDownloadToolIsOffered()
+        {
+            LayOut("DownloadTool");
+            string Dir = Path.Combine(_Os60, "ExternalTools", "T640");
+            Directory.CreateDirectory(Dir);
+            File.Copy(Recorder("tool"), Path.Combine(Dir, "T640.sh"));
+            File.WriteAllText(Path.Combine(Dir, "Os60_ExternalTool.xml"), "<Os60><Tool Program=\"T640.sh\" MenuEntry=\"T640 entry\" UnitList=\"MM640\" Arguments=\"/COMPORT /SETTINGS /UNITID /PROGRAM /RESTART\" PreCondition=\"DISCONNECTING\" PostCondition=\"ENABLE\" /></Os60>");
+            StartUnit();
+            StartMainForm();
+
+            ToolStripMenuItem Tools = (ToolStripMenuItem)Field(_Form, "toolStripMenuItemTools");
+            Func<string, ToolStripItem> Entry = Text => Tools.DropDownItems.Cast<ToolStripItem>().First(Item => Item.Text == Text);
+            Assert.True(SpinWait.SpinUntil(() => (bool)Ui().Invoke(new Func<bool>(() => Entry("T640 entry").Available)), 10000));
+            Ui().Invoke(new Action(Entry("T640 entry").PerformClick));
+            Assert.True(SpinWait.SpinUntil(() => Recorded("tool").Length > 0, 10000));
+            Assert.Equal("/COMPORT=COM1 /SETTINGS=9600;7Even1 /UNITID=11 /PROGRAM=" + Application.ExecutablePath + " /RESTART=true", Recorded("tool").Trim());
+
+            melleria.ExternalTools.ExternalToolHandler Handler = (melleria.ExternalTools.ExternalToolHandler)Field(_Form, "_ExternalToolHandler");
+            Assert.NotNull(Entry("Os 6.0 Download Tool"));
+            Assert.True(File.Exists(Path.Combine(Handler.DownloadTools.Path, Handler.DownloadTools.Program).Replace('\\', '/')));
+        }
+
+        /// <summary>Writes a script that appends its arguments to the file Recorded(Name) reads; returns its path.</summary>
+        private string Recorder(string Name)
+        {
+            string Script = Path.Combine(_Dir, Name + ".sh");
+            File.WriteAllText(Script, "#!/bin/sh\necho \"$*\" >> \"" + Script + ".txt\"\n");
+            Process.Start(new ProcessStartInfo("chmod", "+x \"" + Script + "\"") { UseShellExecute = false }).WaitForExit();
+            return Script;
+        }
+
+        private string Recorded(string Name)
+        {
+            string File = Path.Combine(_Dir, Name + ".sh.txt");
+            return System.IO.File.Exists(File) ? System.IO.File.ReadAllText(File) : "";
+        }
+
+        /// <summary>Copies a folder that the build lays out beside Os60.exe beside the test host's exe, where the program looks for it.</summary>
+        private void LayOut(string Folder)
+        {
+            string Source = Path.Combine(Root, "010_melleria", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')).Parent.Name, "net48", Folder);
+            string Target = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), Folder);
+            _LaidOut = Target;
+            Directory.CreateDirectory(Target);
+            foreach (string File in Directory.GetFiles(Source))
+                System.IO.File.Copy(File, Path.Combine(Target, Path.GetFileName(File)), true);
         }
 
         /// <summary>Shows the update form for the documents of a target under the test folder and checks the server.</summary>
