@@ -76,15 +76,14 @@ namespace melleria.ExternalTools
         }
 
         /// <summary>
-        /// Detaches the click handler and disposes the menu item when this object is finalized, so
-        /// an item handed in from outside becomes unusable after that.
+        /// Detaches the click handler when this object is finalized; the menu item handed in from
+        /// outside stays with its owner, which disposes it on the UI thread.
         /// </summary>
         ~DownloadExtenalTools()
         {
             if(_MenuItem != null)
             {
                 _MenuItem.Click -= MenuItem_Click;
-                _MenuItem.Dispose();
             }
             _GetArgumentString = null;
             _PreStart = null;

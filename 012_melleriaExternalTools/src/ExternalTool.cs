@@ -155,14 +155,14 @@ namespace melleria.ExternalTools
          }
       }
       /// <summary>
-      /// The finalizer may run after the menu item was already disposed by its owning form.
+      /// The finalizer only detaches the click handler: the menu item belongs to its owning form,
+      /// which disposes it on the UI thread.
       /// </summary>
       ~ExternalTool()
       {
          if (_MenuItem != null)
          {
             _MenuItem.Click -= new EventHandler(MenuItem_Click);
-            _MenuItem.Dispose();
          }
          _GetArgumentString = null;
          _PreStart = null;

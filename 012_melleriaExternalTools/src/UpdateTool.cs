@@ -187,7 +187,6 @@ namespace melleria.ExternalTools
          if (_MenuItem != null)
          {
             _MenuItem.Click -= new EventHandler(MenuItem_Click);
-            _MenuItem.Dispose();
          }
          _GetArgumentString = null;
          _PreStart = null;

@@ -137,6 +137,21 @@ namespace melleria.Tests.Os60
             Assert.False(Pane().OSPlugIn.Device.IsOpen);
         }
 
+        // O9: File > Exit (Ctrl+X) ends Os60.exe with status 0; nothing left to the finalizers
+        // touches the window system after it has shut down.
+        [Fact]
+        public void FileExitEndsOs60WithStatusZero()
+        {
+            StartUnit();
+            string Exe = Path.Combine(Root, "010_melleria", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')).Parent.Name, "net48", "Os60.exe");
+            using (Process Os60 = Process.Start(new ProcessStartInfo("mono", "\"" + Exe + "\"") { UseShellExecute = false }))
+            {
+                Process.Start(new ProcessStartInfo("timeout", "30 xdotool search --sync --onlyvisible --pid " + Os60.Id + " --name \"OS 6.0\" sleep 2 key --window %1 ctrl+x") { UseShellExecute = false });
+                Assert.True(Os60.WaitForExit(40000));
+                Assert.Equal(0, Os60.ExitCode);
+            }
+        }
+
         // O5: the update form fetches the server's document list, downloads the newer documents
         // into Data\Docs and records them in the local list.
         [Fact]
@@ -151,6 +166,11 @@ namespace melleria.Tests.Os60
                 string Docs = Path.Combine(_Dir, "Os60", "Data", "Docs");
                 Assert.True(SpinWait.SpinUntil(() => LocalList().Contains("MM640_Relays.txt") && LocalList().Contains("Os60_Manual.txt"), 10000));
                 Assert.Equal(File.ReadAllText(Path.Combine(Root, "stubs/os60/server/Data/Docs/Os60_Manual.txt")), File.ReadAllText(Path.Combine(Docs, "Os60_Manual.txt")));
+
+                // A second check offers none of the documents now there.
+                Assert.True(SpinWait.SpinUntil(() => !((melleria.Threading.BgW)Field(Update, "_BgWDownload")).IsBusy, 10000));
+                Ui().Invoke(new Action(Button(Update, "toolStripButtonCheckforUpdates").PerformClick));
+                Assert.True(SpinWait.SpinUntil(() => InfoLines(Update).Any(Line => Line.Contains("No new documents")), 10000));
             }
         }
 
@@ -207,6 +227,13 @@ namespace melleria.Tests.Os60
             Assert.Null(Serial.Parent);
             Assert.Equal("COM1: 19200,7Even1", Pane().OSPlugIn.Device.CurrentSetting);
             Assert.Equal("19200", new melleria.Devices.Serial.SerialConfig2().SerialSettings.ActuelSetting.BaudRate);
+
+            // Connected and disconnected while hidden: shown again, the inputs follow the closed port.
+            Click("_MenuConnect");
+            Assert.True(SpinWait.SpinUntil(() => Pane().OSPlugIn.State == eOs32States.Parameter, 10000));
+            Click("_MenuDisConnect");
+            Click("_MenuSerialSettings");
+            Assert.True(((ComboBox)Field(Serial, "cboBaudRate")).Enabled);
         }
 
         // O4: Help > Web Page and Show help hand the company page and the Docs folder to the

@@ -138,6 +138,24 @@ namespace melleria.Tests.Serial
         }
 
         [Fact]
+        public void LostLineIsReopenedByCloseAndOpen()
+        {
+            StartUnit();
+            OsSerialDevicePlugIn plugIn = StartPlugIn("COM1");
+            Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))));
+
+            // The unit ends, its link goes, and it comes back on a new pty; closing and opening the
+            // port, as Disconnect and Connect do, reaches it.
+            _Unit.Kill();
+            _Unit.WaitForExit();
+            File.Delete(Path.Combine(_Dir, "COM1"));
+            StartUnit();
+            _Control.PortClose();
+            _Control.PortOpen();
+            Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))));
+        }
+
+        [Fact]
         public void RequestNobodyAnswersComesBackAsTimeOut()
         {
             StartUnit();

@@ -1051,7 +1051,7 @@ namespace melleria.Update
         private void CompareWorkingWithCTarget ()
         {
             _ConsumerSourceData.CompareTo(_ConsumerTargetData);
-            foreach (ListViewItem item in listViewConsumerWorking.Items)
+            foreach (ListViewItem item in new System.Collections.ArrayList(listViewConsumerWorking.Items))
             {
                 if (item.Tag != null)
                 {

@@ -265,15 +265,6 @@ namespace melleria.Devices.Serial
         {
         }
 
-        /// <summary>
-        /// Runs on the finalizer thread and calls Dispose(true), which disposes the components
-        /// container from that thread.
-        /// </summary>
-        ~SerialControl()
-        {
-            Dispose(true);
-        }
-
         #endregion //constructor
 
         #region public Methods
@@ -571,6 +562,19 @@ namespace melleria.Devices.Serial
             bool HasComPorts = this.HasComPorts();
             EnablingFeature(HasComPorts, this.Visible, mSerialPort.IsOpen);
 
+        }
+
+        /// <summary>
+        /// The port may have been opened or closed while the control was hidden, so the enabling
+        /// follows the port state again each time the control is shown.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (this.Visible)
+            {
+                ShowMeUpdate();
+            }
         }
 
         /// <summary>
