@@ -29,6 +29,24 @@ namespace melleria.Tests.MM640
 
             ISerialSetting Setting = Adapter.SerialSetting;
             Assert.Equal(new[] { "/dev/ttyUSB0", "19200", "8None1", "12" }, new[] { Setting.PortName, Setting.BaudRate, Setting.Setting, Setting.UnitId });
+
+            // The form hands the presets to its SerialControl, whose status labels and headline show them.
+            using (new SimulatedUnit("98=MM640"))
+            {
+                SerialControl Serial = new SerialControl();
+                try
+                {
+                    Serial.ISetting = Setting;
+                    Assert.Equal("UnitId: 12", Serial.TssLabelInfo.Text);
+                    Assert.Equal("COM1: 19200,8None1", Serial.TssLabelConfig.Text);
+                    Assert.Equal("Current Configuration: COM1: 19200,8None1", ((melleria.controls.HeadLine)Serial.Controls.Find("headLine", true)[0]).HeadLineText);
+                }
+                finally
+                {
+                    Serial.OSPlugIn.Dispose();
+                    Serial.Dispose();
+                }
+            }
         }
 
         [Fact]

@@ -127,6 +127,10 @@ namespace melleria.Tests.Serial
         {
             StartUnit();
             StartPlugIn("COM1");
+            // The state label on a host's strip shows each state the exchanges pass through.
+            StringBuilder shown = new StringBuilder();
+            Ui().Invoke(new Action(() => { ToolStrip strip = new ToolStrip(); strip.Items.Add(_Control.TssLabelState); strip.CreateControl(); strip.PerformLayout(); }));
+            _Control.TssLabelState.TextChanged += (sender, e) => shown.Append(_Control.TssLabelState.Text + ";");
 
             LecomStandard.ResultData read = Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))));
             Assert.True(read.ErrorCode > 0);
@@ -135,6 +139,7 @@ namespace melleria.Tests.Serial
             LecomStandard.ResultData write = Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Write(new UnitId(11), new LecomStandard.Code("67"), "7")));
             Assert.True(write.ErrorCode > 0);
             Assert.Contains("\"67\": \"7\"", File.ReadAllText(Path.Combine(_Dir, "dump.json")));
+            Assert.DoesNotContain("Close", shown.ToString());
         }
 
         [Fact]

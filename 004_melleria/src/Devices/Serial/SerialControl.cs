@@ -159,6 +159,7 @@ namespace melleria.Devices.Serial
                     _ActuelSetting.PortName = value.PortName;
                     _ActuelSetting.Setting = value.Setting;
                     _ActuelSetting.UnitId = value.UnitId;
+                    _UnitId.Id = value.UnitId;
 
                     // The port name is checked against the ports present now and can fall back to
                     // COM1 or to the first port found.
@@ -175,6 +176,8 @@ namespace melleria.Devices.Serial
                         mtssLabelConfig.Text = _SerialConfig.SerialSettings.ActuelSetting.ToString();
                     }
                     mtssLabelConfig.ToolTipText = "Current comport settings";
+                    mtssLabelInfo.Text = "UnitId: " + _UnitId.Id.ToString();
+                    headLine.HeadLineText = @"Current Configuration: " + _ActuelSetting.ToString();
                 }
             }
         }
@@ -880,7 +883,7 @@ namespace melleria.Devices.Serial
 
         /// <summary>
         /// Unknown and a missing port are shown as "Down", a closed or failed port as "Close", every
-        /// other state as "Open".
+        /// other state as "Open", ErrorOccurred too: each finished reply passes through it.
         /// </summary>
         private void mDevicePlugIn_SerialDeviceStateChanged(object sender, SerialDeviceStateEventArgs e)
         {
@@ -892,7 +895,6 @@ namespace melleria.Devices.Serial
                     break;
                 case eDeviceState.CLOSE:
                 case eDeviceState.ERROR:
-                case eDeviceState.ErrorOccurred:
                     UpdateLabelState("Close");
                     break;
                 default:
