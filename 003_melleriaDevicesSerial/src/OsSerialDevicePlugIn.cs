@@ -644,7 +644,8 @@ namespace melleria.Devices.Serial
                 catch (Exception e)
                 {
                     OnLogging("ComSetting", "ERROR ", "OsSerialDevicePlugIn.Close()", GetNextMessageId(), null, "msg: " + e.Message, new TimeStamp());
-                    // A lost line fails the discards; the port is closed all the same, so Open can reopen it.
+                    // A lost line fails the discards; the port is closed all the same, so Open
+                    // can reopen it.
                     _Rs232.Close();
                 }
                 OnSerialDeviceStateChanged(eDeviceState.CLOSE);

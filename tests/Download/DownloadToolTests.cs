@@ -73,6 +73,8 @@ namespace melleria.Tests.Download
         {
             _Form = new MainForm();
             _Form.Show();
+            // As on a program's window thread, the form's workers report back on it (here in PumpUntil).
+            SynchronizationContext.SetSynchronizationContext(new FormContext(_Form));
             // Message boxes are closed as they come up; their titles tell what was shown.
             _Closer.Tick += (s, e) => { foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f != _Form).ToList()) { _Dialogs.Add(f.Text); f.Close(); } };
             _Closer.Start();
@@ -187,6 +189,14 @@ namespace melleria.Tests.Download
             Start();
             Assert.Equal("No Download Source", ((ToolStripComboBox)Item("toolStripComboBox")).SelectedItem);
             Assert.False(Item("toolStripButtonCheckingForUpdates").Enabled);
+        }
+
+        /// <summary>Posts to the form's thread; Mono's own forms context posts to the thread that first made one.</summary>
+        sealed class FormContext : SynchronizationContext
+        {
+            readonly Control _Form;
+            public FormContext(Control form) { _Form = form; }
+            public override void Post(SendOrPostCallback d, object state) { _Form.BeginInvoke(d, state); }
         }
 
         /// <summary>Serves a folder on 127.0.0.1:8765 in 1 KB blocks, Delay ms apart.</summary>

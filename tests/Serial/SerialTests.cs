@@ -150,14 +150,14 @@ namespace melleria.Tests.Serial
             Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))));
 
             // The unit ends, its link goes, and it comes back on a new pty; closing and opening the
-            // port, as Disconnect and Connect do, reaches it.
+            // port, as Disconnect and Connect do, reaches it (Connect's search asks until it answers).
             _Unit.Kill();
             _Unit.WaitForExit();
             File.Delete(Path.Combine(_Dir, "COM1"));
             StartUnit();
             _Control.PortClose();
             _Control.PortOpen();
-            Assert.IsType<LecomStandard.ResultData>(Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))));
+            Assert.True(SpinWait.SpinUntil(() => Ask(new LecomStandard.Read(new UnitId(11), new LecomStandard.Code("67"))) is LecomStandard.ResultData, 5000));
         }
 
         [Fact]
