@@ -804,8 +804,7 @@ namespace melleria.DownloadTool
                 {
                     ret = -1;
                 }
-
-                if (version > ver)
+                else if (version > ver)
                 {
                     ret = -1;
                 }
