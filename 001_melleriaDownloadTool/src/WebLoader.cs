@@ -517,8 +517,8 @@ namespace melleria.DownloadTool
                     string Url = _RootUrl + "/" + name + "/" + fileName;
                     // An empty destination is enough here, because CheckConnection never opens a
                     // file stream.
-                    _WebLoader = new SingleWebLoader(Url, "", null, null, null);
-                    if(_WebLoader.CheckConnection() == false)
+                    SingleWebLoader Probe = new SingleWebLoader(Url, "", null, null, null);
+                    if(Probe.CheckConnection() == false)
                     {
                         filetool.SetToFaulty(true);
                     }
