@@ -205,6 +205,7 @@ namespace melleria.PlugIn
                 mBgW.CancelAsync();
                 while (mIsCompleted == false)
                 {
+                    Application.DoEvents();
                     Thread.Sleep(10);
                 }
             }
@@ -261,6 +262,7 @@ namespace melleria.PlugIn
                             mBgW.CancelAsync();
                             while (mIsCompleted == false)
                             {
+                                Application.DoEvents();
                                 Thread.Sleep(10);
                             }
                         }
