@@ -1390,7 +1390,7 @@ namespace melleria.Devices.Serial
                 // Each child of ConfigData is a config node that names its group in a "Group"
                 // attribute. Configs with the same group are merged into one Group.
                 string Key = _XmlFunction.GetAttributeValue(xmlNode, "Group");
-                if (Exist(Key))
+                if (_Entries.ContainsKey(Key))
                 {
                     _Entries[Key].ReadXml(xmlNode, FamilyLists);
                 }
