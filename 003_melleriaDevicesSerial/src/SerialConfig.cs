@@ -866,7 +866,33 @@ namespace melleria.Devices.Serial
         {
             _PNode.Attributes["PortName"].Value = _PortName;
             _PNode.Attributes["UnitId"].Value = _UnitId;
-            _PNode.ReplaceChild(_ActuelSetting.PNode, _ActuelSetting.PNode);
+            if (_ActuelSetting.PNode == null)
+            {
+                // A setting assigned from outside has no node yet; build one in this document and
+                // put it in place of the stored current setting.
+                XmlNode oldNode = null;
+                foreach (XmlNode child in _PNode.ChildNodes)
+                {
+                    if (GetName(child) == "ActuelSetting")
+                    {
+                        oldNode = child;
+                        break;
+                    }
+                }
+                _ActuelSetting.ParseXmlSetting(_PNode.OwnerDocument.CreateElement("SerialSetting"));
+                if (oldNode != null)
+                {
+                    _PNode.ReplaceChild(_ActuelSetting.PNode, oldNode);
+                }
+                else
+                {
+                    _PNode.PrependChild(_ActuelSetting.PNode);
+                }
+            }
+            else
+            {
+                _PNode.ReplaceChild(_ActuelSetting.PNode, _ActuelSetting.PNode);
+            }
         }
         #endregion
 
