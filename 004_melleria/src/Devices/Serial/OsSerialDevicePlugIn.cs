@@ -319,6 +319,14 @@ namespace melleria.Devices.Serial
                         }
                         _ResultMsg = new MessageBase(eMessagePriority.cPRIORITY_LOW, From, To, _SerialErrorList.GetError(eErrorCode.cError_Device_Close, Name));
                         _MailBox.Write(_ResultMsg);
+                        lock (_lockobject)
+                        {
+                            _Timer.Stop();
+                            _Msg = null;
+                            _Protocol = null;
+                            _IsBusy = false;
+                            _HasResponse = false;
+                        }
                         break;
                     case eDeviceState.cRESPONSE:
                         Thread.Sleep(50);
@@ -392,7 +400,23 @@ namespace melleria.Devices.Serial
             {
                 string test = ex.Message;
 
-                OnSerialDeviceStateChanged(eDeviceState.cDOWN, true);
+                bool _Pending = false;
+                lock (_lockobject)
+                {
+                    if (_IsBusy && _Msg != null && _Protocol != null)
+                    {
+                        _ResultMsg = new MessageBase(eMessagePriority.cPRIORITY_LOW, _Msg.From, Name, _SerialErrorList.GetError(eErrorCode.cError_NoComPort, _Protocol.Name));
+                        _Msg = null;
+                        _Protocol = null;
+                        _IsBusy = false;
+                        _HasResponse = true;
+                        _Pending = true;
+                    }
+                }
+                if (!_Pending)
+                {
+                    OnSerialDeviceStateChanged(eDeviceState.cDOWN, true);
+                }
             }
         }
 
@@ -437,6 +461,10 @@ namespace melleria.Devices.Serial
         public OsSerialDevicePlugIn(string Name, Form Control, ref SerialPort SerialPort)
         {
             InitData(Name, Control);
+            if (_Rs232 == null)
+            {
+                InitSerial(ref SerialPort);
+            }
         }
 
 
