@@ -10,10 +10,9 @@ namespace melleria.Devices.Serial
     public class MyTimer
     {
         /// <summary>
-        /// The timer is static, so every new instance replaces it for all instances, and disposing
-        /// any instance disposes the shared timer.
+        /// The timer owned by this instance; disposing the instance disposes only this timer.
         /// </summary>
-        private static System.Timers.Timer mTimer;
+        private System.Timers.Timer mTimer;
         private bool mDisposed;
 
         public int Interval
