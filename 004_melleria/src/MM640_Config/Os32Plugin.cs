@@ -111,6 +111,9 @@ namespace melleria.MM640_Config
 
         private void OnCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            mIsRunning = false;
+            if (e.Error != null)
+                OnInterfaceUpdateHeadline("ERROR: " + e.Error.Message);
             mIsCompleted = true;
         }
 
