@@ -21,7 +21,7 @@ namespace melleria.PlugIn
         private Form mUserControl;
 
         private bool mIsRunning;
-        private bool mIsCompleted;
+        private volatile bool mIsCompleted;
 
         #region Background/Worker Thread
         /// <summary>
@@ -165,6 +165,7 @@ namespace melleria.PlugIn
                 while (!this.mIsCompleted)
                 {
                     // wait until completed
+                    Application.DoEvents();
                     Thread.Sleep(10);
                 }
             }
@@ -267,6 +268,7 @@ namespace melleria.PlugIn
                     while (!this.mIsCompleted)
                     {
                         // wait until completed
+                        Application.DoEvents();
                         Thread.Sleep(10);
                     }
                 }
