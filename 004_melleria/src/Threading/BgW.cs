@@ -186,9 +186,9 @@ namespace melleria.Threading
 
         protected virtual void mBGW_OnProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // Unlike the completed event, this passes the inner BackgroundWorker as sender.
+            // Like the completed event, this passes the wrapper as sender.
             if (this.mProgressChanged != null)
-                this.mProgressChanged(sender, e);
+                this.mProgressChanged(this, e);
         }
 
         public bool WorkerSupportsCancellation
