@@ -53,12 +53,11 @@ namespace melleria.protocol {
         public ParseDataBase(int MaxLength) {
             mName = "ParseDataBase";
             mActPos = 0;
-            // A zero or negative argument leaves mMaxLength at 0, so the allocation below asks for
-            // length -1.
+            // A zero or negative argument leaves mMaxLength at 0, so an empty buffer is allocated.
             if(MaxLength > 0) {
                 mMaxLength = MaxLength;
             }
-            mMsg = new byte[mMaxLength - 1];
+            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
         }
     }
 }
