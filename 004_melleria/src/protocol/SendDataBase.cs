@@ -46,12 +46,12 @@ namespace melleria.protocol {
         }
         public SendDataBase(int MaxLength) {
             mName = "SendDataBase";
-            // A zero or negative argument leaves mMaxLength at 0, so the allocation below asks for
-            // length -1.
+            // A zero or negative argument leaves mMaxLength at 0, so the allocation below gives an
+            // empty buffer.
             if(MaxLength > 0) {
                 mMaxLength = MaxLength;
             }
-            mMsg = new byte[mMaxLength - 1];
+            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
         }
     }
 }
