@@ -105,7 +105,7 @@ namespace melleria.controls {
     [Category ("HeadLine"), Browsable (true)]
     [Description ("Text of the HeadLine")]
     [DefaultValue ("UnitInfo")]
-    [DesignerSerializationVisibility (DesignerSerializationVisibility.Content)]
+    [DesignerSerializationVisibility (DesignerSerializationVisibility.Visible)]
     public string HeadLineText {
       get{
         return _HeadLineButton.Text;
@@ -120,7 +120,7 @@ namespace melleria.controls {
     /// The color of the headline's background
     /// </summary>
     [Category("HeadLine"), Browsable(true)]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
     public Color TitleBarColor {
       get {
         return _TitleBarColor;
@@ -142,7 +142,7 @@ namespace melleria.controls {
     /// The GradientColorBegin of the headline's background
     /// </summary>
     [Category("HeadLine"), Browsable(true)]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
     public Color GradientColorBegin {
       get {
         return _GradientColorBegin;
@@ -162,7 +162,7 @@ namespace melleria.controls {
     /// The GradientColorEnd of the headline's background
     /// </summary>
     [Category("HeadLine"), Browsable(true)]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
     public Color GradientColorEnd {
       get {
         return _GradientColorEnd;
