@@ -116,16 +116,23 @@ namespace melleria
         public T Read()
         {
             T vEntry = default(T);
-            if (_Queue.Count == 0)
+            while (true)
             {
-                mOperationArrivedEvent.WaitOne();
-            }
-            lock (mMutex)
-            {
-                vEntry = _Queue.Dequeue();
-                // Reset follows every dequeue even when entries remain; the Count check before
-                // waiting lets later readers proceed without the signal.
-                mOperationArrivedEvent.Reset();
+                if (_Queue.Count == 0)
+                {
+                    mOperationArrivedEvent.WaitOne();
+                }
+                lock (mMutex)
+                {
+                    if (_Queue.Count > 0)
+                    {
+                        vEntry = _Queue.Dequeue();
+                        // Reset follows every dequeue even when entries remain; the Count check before
+                        // waiting lets later readers proceed without the signal.
+                        mOperationArrivedEvent.Reset();
+                        break;
+                    }
+                }
             }
             return vEntry;
         }
@@ -147,8 +154,11 @@ namespace melleria
             {
                 lock (mMutex)
                 {
-                    vEntry = _Queue.Dequeue();
-                    mOperationArrivedEvent.Reset();
+                    if (_Queue.Count > 0)
+                    {
+                        vEntry = _Queue.Dequeue();
+                        mOperationArrivedEvent.Reset();
+                    }
                 }
             }
             return vEntry;
