@@ -27,7 +27,7 @@ namespace melleria
         /// </summary>
         string _FormatShort = @"z-yyyy.MM.dd-HH:mm:ss.fff";
         string _Format = @"z-yyyy.MM.dd-HH:mm:ss.ffffff";
-        string _TimeSpanFormat = @"hh:mm:ss.ffffff";
+        string _TimeSpanFormat = @"hh\:mm\:ss\.ffffff";
 
 
         /// <summary>
@@ -91,6 +91,7 @@ namespace melleria
             {
                 // When the end is not after the start, the end itself is logged with zero
                 // tolerance.
+                _logTime            = _EndTime;
                 _LogTime            = _EndTime.ToString(Format);
                 _LogTimeDifference  = _LogTime + " [+/- 0]";
                 _LogTimeShort       = _EndTime.ToString(FormatShort);
@@ -118,6 +119,7 @@ namespace melleria
             }
             else
             {
+                _logTime            = _EndTime;
                 _LogTime            = _EndTime.ToString(Format);
                 _LogTimeDifference  = _LogTime + " [+/- 0]";
                 _LogTimeShort       = _EndTime.ToString(FormatShort);
