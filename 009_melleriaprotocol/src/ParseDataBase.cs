@@ -32,7 +32,7 @@ namespace melleria.protocol
             {
                 mMaxLength = MaxLength;
             }
-            mMsg = new byte[mMaxLength - 1];
+            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
         }
 
         //properties
