@@ -28,7 +28,7 @@ namespace melleria.protocol
                 mMaxLength = MaxLength;
             }
             // This path sizes the buffer one below MaxLength: MaxLength 20 gives 19 bytes.
-            mMsg = new byte[mMaxLength - 1];
+            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
         }
 
         //properties
