@@ -189,6 +189,7 @@ namespace melleria.Update
 
         public FileEntryDataWeb()
         {
+            _DateOfRelease = new TimeStamp();
            
         }
 
