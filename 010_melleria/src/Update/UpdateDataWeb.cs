@@ -196,8 +196,15 @@ namespace melleria.Update
             if ( _ConfigFileInfo == null    )   return false;   
             if ( !_ConfigFileInfo.Exists    )   return false;
 
-            // Load throws on a missing or broken file; nothing here catches that.
-            _xmlDoc.Load ( _ConfigFileInfo.FullName );
+            // Load throws on a missing file; a broken one makes the read return false.
+            try
+            {
+                _xmlDoc.Load ( _ConfigFileInfo.FullName );
+            }
+            catch ( XmlException )
+            {
+                return false;
+            }
             XmlNode xmlPNode = null;
             try
             {
