@@ -85,7 +85,8 @@ namespace melleria.Update
                 _WorkingDir = new DirectoryInfo(WorkingDir.FullName);
             }
 
-            _SourceData = new UpdateDataWeb(Name, _SourceConfigFile, (object)this, WorkingDir);
+            if (_SourceConfigFile != null)
+                _SourceData = new UpdateDataWeb(Name, _SourceConfigFile, (object)this, WorkingDir);
 
         }
 
