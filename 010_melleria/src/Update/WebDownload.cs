@@ -120,6 +120,7 @@ namespace melleria.Update
                 int bytesRead = 0; 
                 int totalBytesRead = 0;
                 long totalBytes = 0;
+                bool failed = false;
 
                 try
                 {
@@ -160,6 +161,7 @@ namespace melleria.Update
                 }
                 catch (Exception ex)
                 {
+                    failed = true;
                     OnDownloadError(ex);
                 }
                 finally
@@ -174,7 +176,7 @@ namespace melleria.Update
                         {
                             OnDownloadProgress(DownloadState.UserAbort, totalBytesRead, totalBytes);
                         }
-                        else
+                        else if (!failed)
                         {
                             OnDownloadProgress(DownloadState.DataReady, totalBytesRead, totalBytes);
                         }
