@@ -851,12 +851,12 @@ namespace melleria.Update
                      errorItem.ForeColor = Color.Red;
                      lvwDowloadInfo.Items.Add(errorItem);
                      lvwDowloadInfo.Items.Add("--> Press the >Exit< button for restarting of the OS 60 application ..");
+                     _ListViewItem = null;
                  }
                  else
                  {
-                     _ListViewItem.Text = "----> Check information file successful";
+                     _ListViewItem.Text = "----> Downloading update information file ..";
                  }
-                 _ListViewItem = null;
             }
             else
             {
@@ -1538,6 +1538,11 @@ namespace melleria.Update
 
         private void tsbtnDownloadAll_Click(object sender, EventArgs e)
         {
+            if (_BgWDownload.IsBusy)
+            {
+                lvwDowloadInfo.Items.Add("----> (please wait until the downloading is finished)");
+                return;
+            }
             DownloadStartObjekt StartObject = new DownloadStartObjekt(eDownloadType.eAllFiles, null);
             _BgWDownload.RunWorkerAsync(StartObject);
         }
