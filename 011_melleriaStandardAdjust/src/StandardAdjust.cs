@@ -215,8 +215,8 @@ namespace melleria.StandardAdjust
                     _CodeEntries.Add(Cl.Name, Cl);
                 }
             }
-            // Set to true on every read, whatever the entries, so IsEmpty stays true.
-            _IsEmpty = true;
+            // IsEmpty reflects whether any entries were read.
+            _IsEmpty = (_CodeEntries.Count == 0);
         }
 
         public CodeEntries[] ToArray()
