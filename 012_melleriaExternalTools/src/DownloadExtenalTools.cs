@@ -228,8 +228,7 @@ namespace melleria.ExternalTools
             StartArgs.FileName = WorkFileName;
             Process process = new Process();
             process.StartInfo = StartArgs;
-            // A failed start is swallowed here, so the host still exits below even when the tool
-            // never ran.
+            // A failed start returns false here, leaving the host running.
             try
             {
                 process.Start();
@@ -237,9 +236,10 @@ namespace melleria.ExternalTools
             catch(Exception exc)
             {
                 string Info = exc.Message;
+                return false;
             }
 
-            // The host is closed after every start attempt, and the method then reports false to
+            // The host is closed once the tool has started, and the method then reports false to
             // the caller in all cases.
             Application.Exit();
             return false;
