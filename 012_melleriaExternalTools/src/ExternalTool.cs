@@ -515,9 +515,10 @@ namespace melleria.ExternalTools
          catch (Exception ex)
          {
             String Info = ex.Message;
+            prcNew.Dispose();
+            return false;
          }
-         // The application exits even when starting the tool failed, because the exception above
-         // is swallowed.
+         // The application exits only after the tool was started.
          Application.Exit();
          return true;
       }
