@@ -151,14 +151,17 @@ namespace melleria.Messaging
 
             // Waits only when the queue is empty. Because the event is reset after each dequeue,
             // waiting while messages are pending would block until the next Write.
-            if (mMsgQueue.Count == 0)
+            while (Msg == null)
             {
-                mMsgArrivedEvent.WaitOne();
-            }
-            lock (mMutex)
-            {
-                Msg = mMsgQueue.Dequeue();
-                mMsgArrivedEvent.Reset();
+                if (mMsgQueue.Count == 0)
+                {
+                    mMsgArrivedEvent.WaitOne();
+                }
+                lock (mMutex)
+                {
+                    if (mMsgQueue.Count > 0) Msg = mMsgQueue.Dequeue();
+                    mMsgArrivedEvent.Reset();
+                }
             }
             return Msg;
         }
@@ -184,7 +187,7 @@ namespace melleria.Messaging
             {
                 lock (mMutex)
                 {
-                    Msg = mMsgQueue.Dequeue();
+                    if (mMsgQueue.Count > 0) Msg = mMsgQueue.Dequeue();
                     mMsgArrivedEvent.Reset();
                 }
             }
