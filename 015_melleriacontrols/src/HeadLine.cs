@@ -24,22 +24,21 @@ namespace melleria.controls
 		#region Renderer
 
 		/// <summary>
-		/// The colour fields are static, so they are shared by every renderer in the process.
-		/// Building a renderer with colours changes what the parameterless constructor and the
-		/// getters return afterwards.
+		/// Each renderer holds its own colour fields, so renderers do not affect one another.
+		/// The parameterless constructor uses the default colours.
 		/// </summary>
 		internal class HeadLineRenderer : ToolStripProfessionalRenderer
 		{
-			private static Color titlebarColor1 = Color.FromArgb(89, 135, 214);
-			private static Color titlebarColor2 = Color.FromArgb(76, 123, 204);
-			private static Color titlebarColor3 = Color.FromArgb(63, 111, 194);
-			private static Color titlebarColor4 = Color.FromArgb(50, 99, 184);
-			private static Color titlebarColor5 = Color.FromArgb(38, 88, 174);
-			private static Color titlebarColor6 = Color.FromArgb(25, 76, 164);
-			private static Color titlebarColor7 = Color.FromArgb(12, 64, 154);
-			private static Color borderColor = Color.FromArgb(0, 0, 128);
-			private static Color gradientBegin = Color.FromArgb(203, 225, 252);
-			private static Color gradientEnd = Color.FromArgb(255, 255, 255);
+			private Color titlebarColor1 = Color.FromArgb(89, 135, 214);
+			private Color titlebarColor2 = Color.FromArgb(76, 123, 204);
+			private Color titlebarColor3 = Color.FromArgb(63, 111, 194);
+			private Color titlebarColor4 = Color.FromArgb(50, 99, 184);
+			private Color titlebarColor5 = Color.FromArgb(38, 88, 174);
+			private Color titlebarColor6 = Color.FromArgb(25, 76, 164);
+			private Color titlebarColor7 = Color.FromArgb(12, 64, 154);
+			private Color borderColor = Color.FromArgb(0, 0, 128);
+			private Color gradientBegin = Color.FromArgb(203, 225, 252);
+			private Color gradientEnd = Color.FromArgb(255, 255, 255);
 
 			#region Properties
 
@@ -103,7 +102,7 @@ namespace melleria.controls
 			#region Constructors and destructors
 
 			/// <summary>
-			/// Keeps whatever colours the static fields currently hold.
+			/// Keeps the default colours.
 			/// </summary>
 			public HeadLineRenderer()
 			{
@@ -222,7 +221,7 @@ namespace melleria.controls
 		[Category("HeadLine")]
 		[DefaultValue("UnitInfo")]
 		[Description("Text of the HeadLine")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public string HeadLineText
 		{
 			get
@@ -280,7 +279,7 @@ namespace melleria.controls
 		[Browsable(true)]
 		[Category("HeadLine")]
 		[Description("Font of the control.")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Font HeadLineFont
 		{
 			get
@@ -301,7 +300,7 @@ namespace melleria.controls
 		[Category("HeadLine")]
 		[DefaultValue("System.Drawing-SystemColors.HighlightText")]
 		[Description("Color of the text.")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Color TextColor
 		{
 			get
@@ -316,7 +315,7 @@ namespace melleria.controls
 
 		[Browsable(true)]
 		[Category("HeadLine")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Color TitleBarColor
 		{
 			get
@@ -339,7 +338,7 @@ namespace melleria.controls
 
 		[Browsable(true)]
 		[Category("HeadLine")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Color GradientColorBegin
 		{
 			get
@@ -359,7 +358,7 @@ namespace melleria.controls
 
 		[Browsable(true)]
 		[Category("HeadLine")]
-		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Color GradientColorEnd
 		{
 			get
@@ -384,7 +383,7 @@ namespace melleria.controls
 		{
 			InitializeComponent();
 
-			// The fields are seeded from the shared static colours, so the property getters start
+			// The fields are seeded from the default renderer colours, so the property getters start
 			// out matching what the renderer draws.
 			HeadLineRenderer hlr = new HeadLineRenderer();
 			_TitleBarColor = hlr.TitleBarColor;
