@@ -126,17 +126,23 @@ namespace melleria
         {
             T data = default(T);
 
-            // Count is checked outside the lock; with two readers both can pass the wait and the
-            // second Dequeue can find the queue empty and throw.
-            if (this._Queue.Count == 0)
-                this.mOperationArrivedEvent.WaitOne();
-
-            lock (this.mMutex)
+            // A reader that finds the queue emptied by another reader waits again.
+            while (true)
             {
-                data = this._Queue.Dequeue();
-                // Reset runs even if entries remain, so a later read relies on the Count check
-                // above rather than the event.
-                this.mOperationArrivedEvent.Reset();
+                if (this._Queue.Count == 0)
+                    this.mOperationArrivedEvent.WaitOne();
+
+                lock (this.mMutex)
+                {
+                    if (this._Queue.Count > 0)
+                    {
+                        data = this._Queue.Dequeue();
+                        // Reset runs even if entries remain, so a later read relies on the Count check
+                        // above rather than the event.
+                        this.mOperationArrivedEvent.Reset();
+                        break;
+                    }
+                }
             }
 
             return data;
@@ -159,8 +165,11 @@ namespace melleria
             {
                 lock (this.mMutex)
                 {
-                    data = this._Queue.Dequeue();
-                    this.mOperationArrivedEvent.Reset();
+                    if (this._Queue.Count > 0)
+                    {
+                        data = this._Queue.Dequeue();
+                        this.mOperationArrivedEvent.Reset();
+                    }
                 }
             }
 

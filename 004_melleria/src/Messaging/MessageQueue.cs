@@ -126,14 +126,17 @@ namespace melleria.Messaging
         {
             IMessageBase Msg = null;
             // When the queue is empty this waits without limit until a Write signals the event.
-            if (mMsgQueue.Count == 0)
-                mMsgArrivedEvent.WaitOne(); // Abbruch kann durch mMsgArrivedEvent.Set() erfolgen 
-            lock (mMutex)
+            while (Msg == null)
             {
-                Msg = mMsgQueue.Dequeue();
-                // The event is reset after every dequeue even when more messages remain, so
-                // readers check Count before waiting.
-                mMsgArrivedEvent.Reset();
+                if (mMsgQueue.Count == 0)
+                    mMsgArrivedEvent.WaitOne(); // Abbruch kann durch mMsgArrivedEvent.Set() erfolgen 
+                lock (mMutex)
+                {
+                    if (mMsgQueue.Count > 0) Msg = mMsgQueue.Dequeue();
+                    // The event is reset after every dequeue even when more messages remain, so
+                    // readers check Count before waiting.
+                    mMsgArrivedEvent.Reset();
+                }
             }
             return Msg;
         }
@@ -158,7 +161,7 @@ namespace melleria.Messaging
                 // message whose event was already reset.
                 lock (mMutex)
                 {
-                    Msg = mMsgQueue.Dequeue();
+                    if (mMsgQueue.Count > 0) Msg = mMsgQueue.Dequeue();
                     mMsgArrivedEvent.Reset(); // disable event
                 }
             }
