@@ -69,7 +69,7 @@ namespace melleria.controls {
     /// </summary>
     [Category("HeadLine"), Browsable(true)]
     [Description("Font of the control.")]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
     public Font HeadLineFont {
       get{
         return _HeadLineButton.Font;
@@ -86,7 +86,7 @@ namespace melleria.controls {
     /// </summary>
     [Category("HeadLine"), Browsable(true)]
     [Description("Color of the text.")]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Content), DefaultValue("System.Drawing-SystemColors.HighlightText")]
+    [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), DefaultValue("System.Drawing-SystemColors.HighlightText")]
     public Color TextColor{
       get{
         return _HeadLineButton.ForeColor;

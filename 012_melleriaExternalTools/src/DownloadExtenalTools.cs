@@ -17,10 +17,9 @@ namespace melleria.ExternalTools
         public override string Program { get { return _Program; } set { _Program = value; } }
 
         /// <summary>
-        /// Setting MenuEntry before a MenuItem exists throws, because the item's text is updated
-        /// directly.
+        /// Before a MenuItem exists, the text is kept and shown once the item is assigned.
         /// </summary>
-        public override string MenuEntry { get { return _MenuEntry; } set { _MenuEntry = value; _MenuItem.Text = _MenuEntry; } }
+        public override string MenuEntry { get { return _MenuEntry; } set { _MenuEntry = value; if (_MenuItem != null) _MenuItem.Text = _MenuEntry; } }
 
         string _ActivationRequirement = "";
 
@@ -54,8 +53,7 @@ namespace melleria.ExternalTools
 
         /// <summary>
         /// Copies settings from another tool. Source.MenuItem must not be null, since its text is
-        /// read; the menu item itself is not taken over, so MenuEntry changes later need a MenuItem
-        /// to be assigned first.
+        /// read; the menu item itself is not taken over.
         /// </summary>
         public DownloadExtenalTools(IExternalTool Source)
         {

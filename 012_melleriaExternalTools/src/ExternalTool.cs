@@ -86,7 +86,8 @@ namespace melleria.ExternalTools
          set
          {
             _MenuEntry = value;
-            _MenuItem.Text = _MenuEntry;
+            if (_MenuItem != null)
+               _MenuItem.Text = _MenuEntry;
          }
       }
       public virtual string ActivationRequirement
