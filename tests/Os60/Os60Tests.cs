@@ -205,6 +205,20 @@ namespace melleria.Tests.Os60
             }
         }
 
+        // O5, a broken list on the server: the check ends without documents to offer.
+        [Fact]
+        public void UpdateDocumentsWithABrokenServerListOffersNothing()
+        {
+            Directory.CreateDirectory(Path.Combine(_Dir, "Data", "Docs"));
+            File.WriteAllText(Path.Combine(_Dir, "Data", "Docs", "Os60FileListDocs.xml"), "<Os60><Data><Docs><File Name=\"Os60_Manual.txt\"");
+            using (UpdateServer Server = new UpdateServer(_Dir))
+            {
+                frmUpdate Update = CheckForUpdate();
+                Assert.True(SpinWait.SpinUntil(() => InfoLines(Update).Any(Line => Line.Contains("No new documents")), 10000));
+                Assert.False(Button(Update, "tsbtnDownloadNewer").Enabled);
+            }
+        }
+
         // O3: Device > Serial settings shows the SerialControl in the left panel; a baud rate
         // changed there is in use and in Serial1.xml once the menu closes the control again.
         [Fact]
