@@ -6,7 +6,7 @@ using Xunit;
 namespace melleria.Tests.Core
 {
     /// <summary>
-    /// L2: the request records and the converter of LecomProtocol.
+    /// The request records and the converter of LecomProtocol.
     /// </summary>
     public class LecomProtocolTests
     {

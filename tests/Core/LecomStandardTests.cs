@@ -6,7 +6,7 @@ using Xunit;
 namespace melleria.Tests.Core
 {
     /// <summary>
-    /// L1: the Lecom telegrams of LecomStandard as the serial plug-in sends and parses them.
+    /// The Lecom telegrams of LecomStandard as the serial plug-in sends and parses them.
     /// </summary>
     public class LecomStandardTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace melleria.Tests.Core
 {
     /// <summary>
-    /// L3 and L4: messages between threads, the background worker and the scheduler queue.
+    /// Messages between threads, the background worker and the scheduler queue.
     /// </summary>
     public class MessagingThreadingTests
     {

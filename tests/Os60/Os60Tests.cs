@@ -14,7 +14,7 @@ namespace melleria.Tests.Os60
 {
     public class Os60Tests
     {
-        // L7: the translator's two directions map the unit's indices and the PC's texts.
+        // The translator's two directions map the unit's indices and the PC's texts.
         [Fact]
         public void TranslatorMapsBothWays()
         {
@@ -26,7 +26,7 @@ namespace melleria.Tests.Os60
             Assert.Equal("7Odd1", T.Os32ToPc.SerialSettings(2));
         }
 
-        // O5: the per-file address keeps the update server's port.
+        // The per-file address keeps the update server's port.
         [Fact]
         public void UpdateRootUriKeepsPort()
         {
@@ -92,7 +92,7 @@ namespace melleria.Tests.Os60
                     Directory.Delete(Path.Combine(_Os60, "ExternalTools", Tool), true);
         }
 
-        // O1: the main window makes the Documents\Os60 tree, reads Os60Config.xml and merges the
+        // The main window makes the Documents\Os60 tree, reads Os60Config.xml and merges the
         // unit pane's menu and status items.
         [Fact]
         public void MainFormStartsWithFoldersConfigAndUnitPane()
@@ -115,7 +115,7 @@ namespace melleria.Tests.Os60
             Assert.StartsWith("OS 6.0", _Form.Text);
         }
 
-        // O2: the unit pane connects to the unit, reads its family and fills Tools with that
+        // The unit pane connects to the unit, reads its family and fills Tools with that
         // family's external tools; disconnecting releases the port.
         [Fact]
         public void UnitPaneConnectsAndFiltersToolsForTheFamily()
@@ -137,7 +137,7 @@ namespace melleria.Tests.Os60
             Assert.False(Pane().OSPlugIn.Device.IsOpen);
         }
 
-        // O9: File > Exit (Ctrl+X) ends Os60.exe with status 0; nothing left to the finalizers
+        // File > Exit (Ctrl+X) ends Os60.exe with status 0; nothing left to the finalizers
         // touches the window system after it has shut down.
         [Fact]
         public void FileExitEndsOs60WithStatusZero()
@@ -152,7 +152,7 @@ namespace melleria.Tests.Os60
             }
         }
 
-        // O5: the update form fetches the server's document list, downloads the newer documents
+        // The update form fetches the server's document list, downloads the newer documents
         // into Data\Docs and records them in the local list.
         [Fact]
         public void UpdateDocumentsDownloadsAndRecordsTheServersDocuments()
@@ -174,7 +174,7 @@ namespace melleria.Tests.Os60
             }
         }
 
-        // O5, the server's list missing: the form says so and records nothing.
+        // The server's list missing: the form says so and records nothing.
         [Fact]
         public void UpdateDocumentsWithoutTheServersListSaysSo()
         {
@@ -205,7 +205,7 @@ namespace melleria.Tests.Os60
             }
         }
 
-        // O5, a broken list on the server: the check ends without documents to offer.
+        // A broken list on the server: the check ends without documents to offer.
         [Fact]
         public void UpdateDocumentsWithABrokenServerListOffersNothing()
         {
@@ -219,7 +219,7 @@ namespace melleria.Tests.Os60
             }
         }
 
-        // O3: Device > Serial settings shows the SerialControl in the left panel; a baud rate
+        // Device > Serial settings shows the SerialControl in the left panel; a baud rate
         // changed there is in use and in Serial1.xml once the menu closes the control again.
         [Fact]
         public void SerialSettingsShownFromDeviceMenuAndSavedOnClose()
@@ -250,7 +250,7 @@ namespace melleria.Tests.Os60
             Assert.True(((ComboBox)Field(Serial, "cboBaudRate")).Enabled);
         }
 
-        // O4: Help > Web Page and Show help hand the company page and the Docs folder to the
+        // Help > Web Page and Show help hand the company page and the Docs folder to the
         // desktop's opener (xdg-open, which passes them to $BROWSER without a desktop).
         [Fact]
         public void HelpOpensWebPageAndDocsFolder()
@@ -275,7 +275,7 @@ namespace melleria.Tests.Os60
             Assert.Equal(2, Recorded("browser").Trim().Split('\n').Length);
         }
 
-        // O6: Help > Update Os 6.0 copies the updater from updater\ beside the exe into
+        // Help > Update Os 6.0 copies the updater from updater\ beside the exe into
         // Documents\Os60\updater, starts it with its arguments there and removes the copy.
         [Fact]
         public void UpdateOs60StartsTheCopiedUpdater()
@@ -291,7 +291,7 @@ namespace melleria.Tests.Os60
             Assert.Contains("arguments=/update=true /test=true", File.ReadAllText(Log));
         }
 
-        // O7, O8: a Tools entry of the connected unit's family starts its tool with the port,
+        // A Tools entry of the connected unit's family starts its tool with the port,
         // settings, unit id, program and restart; the Download Tool entry is there when
         // DownloadTool\ lies beside the exe.
         [Fact]
