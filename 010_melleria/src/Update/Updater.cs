@@ -86,7 +86,7 @@ namespace melleria.Update
             }
 
             if (_SourceConfigFile != null)
-                _SourceData = new UpdateDataWeb(Name, _SourceConfigFile, (object)this, WorkingDir);
+                _SourceData = new UpdateDataWeb(Name, _SourceConfigFile, this, WorkingDir);
 
         }
 
