@@ -191,14 +191,6 @@ namespace melleria.Tests.Download
             Assert.False(Item("toolStripButtonCheckingForUpdates").Enabled);
         }
 
-        /// <summary>Posts to the form's thread; Mono's own forms context posts to the thread that first made one.</summary>
-        sealed class FormContext : SynchronizationContext
-        {
-            readonly Control _Form;
-            public FormContext(Control form) { _Form = form; }
-            public override void Post(SendOrPostCallback d, object state) { _Form.BeginInvoke(d, state); }
-        }
-
         /// <summary>Serves a folder on 127.0.0.1:8765 in 1 KB blocks, Delay ms apart.</summary>
         sealed class StubServer : IDisposable
         {

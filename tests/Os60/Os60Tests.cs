@@ -426,9 +426,9 @@ namespace melleria.Tests.Os60
                 Thread Loop = new Thread(() =>
                 {
                     WindowsFormsSynchronizationContext.AutoInstall = false;
-                    SynchronizationContext.SetSynchronizationContext(new UiContext());
                     _Ui = new Control();
                     _Ui.CreateControl();
+                    SynchronizationContext.SetSynchronizationContext(new FormContext(_Ui));
                     Ready.Set();
                     Application.Run();
                 });
@@ -438,14 +438,6 @@ namespace melleria.Tests.Os60
                 Ready.WaitOne();
             }
             return _Ui;
-        }
-
-        private sealed class UiContext : SynchronizationContext
-        {
-            public override void Post(SendOrPostCallback Callback, object State)
-            {
-                _Ui.BeginInvoke(Callback, State);
-            }
         }
 
         private static string FindRoot()
