@@ -26,7 +26,7 @@ server=$!
 python3 "$root/stubs/unit/unit.py" --dir "$run" --port COM1 --id 11 --table "$root/stubs/mm640/table.json" \
     --dump "$run/unit_dump.json" > "$run/unit.log" 2>&1 &
 unit=$!
-trap 'kill $unit $server $prog 2>/dev/null' EXIT
+trap 'kill $unit $server $prog 2>/dev/null || true' EXIT
 trap 'exit 1' INT TERM
 sleep 1
 cd "$run"
