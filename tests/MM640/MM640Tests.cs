@@ -79,6 +79,17 @@ namespace melleria.Tests.MM640
         }
 
         [Fact]
+        public void AReplyTooLongToParseIsNotTakenAsAValue()
+        {
+            using (SimulatedUnit Unit = new SimulatedUnit("A1=123456789012345"))
+            {
+                FunctionList Functions = Unit.NewFunctions();
+                Unit.Connect(Functions, "MM640");
+                Assert.NotEqual(int.MinValue, Functions[0].CheckBoxes[1].SwitchCondition);
+            }
+        }
+
+        [Fact]
         public void FamilyCheckRejectsAForeignUnit()
         {
             using (SimulatedUnit Unit = new SimulatedUnit("98=XY100"))

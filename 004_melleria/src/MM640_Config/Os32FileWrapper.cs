@@ -331,7 +331,7 @@ namespace melleria.MM640_Config
         }
         /// <summary>
         /// Value stays int.MinValue when the reply is not parsed. A positive non-parsed reply
-        /// returns the transport code.
+        /// returns -1000005.
         /// </summary>
         private int Read(UnitId Source, Code Code, out int Value)
         {
@@ -354,6 +354,10 @@ namespace melleria.MM640_Config
                     if (GetData(res.Msg, out Value))
                     {
                         Ret = 1;
+                    }
+                    else
+                    {
+                        Ret = -1000005;
                     }
                 }
             }
@@ -433,12 +437,20 @@ namespace melleria.MM640_Config
                         {
                             Ret = 1;
                         }
+                        else
+                        {
+                            Ret = -1000005;
+                        }
                     }
                     else
                     {
                         if (GetDataBin(res.Msg, out Value))
                         {
                             Ret = 1;
+                        }
+                        else
+                        {
+                            Ret = -1000005;
                         }
                     }
                 }
@@ -1124,10 +1136,13 @@ namespace melleria.MM640_Config
         }
         public void Dispose()
         {
-            // Setting _startdisposing first ends WaitCallBack's loop, so a pending wait can finish
-            // before the event and pipe are disposed.
+            // Setting _startdisposing first ends WaitCallBack's loop, so a pending wait can finish;
+            // the lock holds the event and pipe until that request has returned.
             _startdisposing = true;
-            Dispose(true);
+            lock (mLockObject)
+            {
+                Dispose(true);
+            }
             GC.SuppressFinalize(this);
         }
         /// <summary>
