@@ -1735,17 +1735,6 @@ namespace melleria.DownloadTool
 				return false;
 			}
 
-			// Update Target Information first
-			ExternalTools TargetTools = _FileLoaderTarget.ExtTools;
-
-			if (TargetTools.Children.ContainsKey( tool.Name ))
-			{
-				TargetTools.Children.Remove( tool.Name );
-			}
-			TargetTools.Children.Add( tool.Name, tool.ConvertToExternalTool() );
-			_FileLoaderTarget.SaveXmlDoc();
-
-
 			// Startup Informations
 			ProcessStartInfo info = new ProcessStartInfo();
 			info.Arguments = "";
@@ -1761,6 +1750,17 @@ namespace melleria.DownloadTool
 			try
 			{
 				process.Start();
+
+				// Update Target Information once the installer runs
+				ExternalTools TargetTools = _FileLoaderTarget.ExtTools;
+
+				if (TargetTools.Children.ContainsKey( tool.Name ))
+				{
+					TargetTools.Children.Remove( tool.Name );
+				}
+				TargetTools.Children.Add( tool.Name, tool.ConvertToExternalTool() );
+				_FileLoaderTarget.SaveXmlDoc();
+
 				System.Windows.Forms.Application.Exit();
 				return true;
 			}
@@ -2634,6 +2634,13 @@ namespace melleria.DownloadTool
 
 		void _DownloadHandler_DownloadComplete( object sender, DownloadCompletedEventArgs e )
 		{
+			// Raised on the download worker's thread
+			if (this.InvokeRequired)
+			{
+				this.Invoke( new EventHandler<DownloadCompletedEventArgs>( _DownloadHandler_DownloadComplete ), sender, e );
+				return;
+			}
+
 			var Info = e.CompletedInfos;
 
 			switch (Info)

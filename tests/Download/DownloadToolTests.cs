@@ -157,6 +157,23 @@ namespace melleria.Tests.Download
         }
 
         [Fact]
+        public void FullInstallerThatDoesNotStart_IsNotRecorded()
+        {
+            Serve(false);
+            string Catalogue = Path.Combine(_Www, "Os60_ExternalTools.xml");
+            File.WriteAllText(Catalogue, File.ReadAllText(Catalogue).Replace("ToolB_2.1.0.0.zip\" InstallationType=\"ZipUpdater", "ToolB_2.1.0.0.zip\" InstallationType=\"FullInstaller"));
+            CopyFolder(_Www, Path.Combine(Documents, "Os60", "Data", "ExternalTools"));
+            Start();
+            ((ToolStripComboBox)Item("toolStripComboBox")).SelectedItem = "local";
+            Item("toolStripButtonCheckingForUpdates").PerformClick();
+            Tree("tvwDownloadSource").Nodes["ToolB"].Checked = true;
+            // The zip is no program, so the installer cannot be started.
+            Item("tsbtnUpdate").PerformClick();
+            Assert.Equal(new[] { "Full installation of Stand-in tool B" }, _Dialogs);
+            Assert.Empty(InstalledList());
+        }
+
+        [Fact]
         public void ServerStoppedBeforeDownload_ShowsErrorAndRecordsNothing()
         {
             Serve();
