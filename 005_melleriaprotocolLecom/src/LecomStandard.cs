@@ -1783,9 +1783,8 @@ namespace melleria.protocol.Lecom
                     mCode = Code;
                 }
 
-                // Without a value this sends the six-byte read request ending in 0x05, not a write
-                // telegram.
-                Msg = GetSendMsg(mId, mCode);
+                // A write telegram with no value bytes.
+                Msg = GetSendMsg(mId, mCode, "");
 
                 // ParseProperties
                 mParseData = GetParseData(mCode, 20);

@@ -50,6 +50,9 @@ namespace melleria.Tests.Core
             Assert.Equal("\u000411\u0002", Encoding.ASCII.GetString(write.Msg, 0, 4));
             Assert.Equal(1, write.Execute(new byte[] { 6 }));
 
+            var noValue = new LecomStandard.Write(new UnitId(11), new LecomStandard.Code("9>"));
+            Assert.Equal(Reply("9>").Skip(1).ToArray(), noValue.Msg.Skip(4).ToArray());
+
             var refused = new LecomStandard.Write(new UnitId(11), new LecomStandard.Code("67"), 42);
             Assert.Equal((int)LecomStandard.eErrorCode.cERROR_TRANSMIT_NAK, refused.Execute(new byte[] { 0x15 }));
         }

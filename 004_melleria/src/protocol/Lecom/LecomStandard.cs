@@ -1492,7 +1492,7 @@ namespace melleria.protocol.Lecom
 				mParseData		= GetParseData(code, 1);
 			}
 			/// <summary>
-			/// Without a value, this sends the same 6-byte frame as Read, but still expects a
+			/// Without a value, this sends a write telegram with no value bytes and expects a
 			/// one-byte ACK/NAK reply.
 			/// </summary>
 			public Write(UnitId Id, Code Code) : base()
@@ -1517,7 +1517,7 @@ namespace melleria.protocol.Lecom
 					LocalCode = Code;
 				}
 
-				Msg = GetSendMsg(LocalId, LocalCode);
+				Msg = GetSendMsg(LocalId, LocalCode, "");
 
 				mParseData = GetParseData(LocalCode, 2);	
 			}
