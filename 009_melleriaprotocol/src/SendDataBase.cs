@@ -27,8 +27,7 @@ namespace melleria.protocol
             {
                 mMaxLength = MaxLength;
             }
-            // This path sizes the buffer one below MaxLength: MaxLength 20 gives 19 bytes.
-            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
+            mMsg = new byte[mMaxLength];
         }
 
         //properties
@@ -54,7 +53,7 @@ namespace melleria.protocol
                 {
                     mMaxLength = value;
                     mMsg = null;
-                    mMsg = new byte[mMaxLength - 1];
+                    mMsg = new byte[mMaxLength];
                 }
                 else
                 {

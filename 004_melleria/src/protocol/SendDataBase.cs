@@ -26,9 +26,7 @@ namespace melleria.protocol {
                 if(value > 0) {
                     mMaxLength = value;
                     mMsg = null;
-                    // The new buffer is one byte shorter than MaxLength, e.g. MaxLength 20 gives
-                    // 19 bytes.
-                    mMsg = new byte[mMaxLength - 1];
+                    mMsg = new byte[mMaxLength];
                 } else {
                     mMaxLength = 0;
                     mMsg = null;
@@ -40,8 +38,6 @@ namespace melleria.protocol {
         public SendDataBase() {
             mName = "SendDataBase";
             mMaxLength = 20;
-            // The default constructor allocates the full MaxLength of 20 bytes, one more than the
-            // setter and the sized constructor produce.
             mMsg = new byte[mMaxLength];
         }
         public SendDataBase(int MaxLength) {
@@ -51,7 +47,7 @@ namespace melleria.protocol {
             if(MaxLength > 0) {
                 mMaxLength = MaxLength;
             }
-            mMsg = new byte[mMaxLength > 0 ? mMaxLength - 1 : 0];
+            mMsg = new byte[mMaxLength];
         }
     }
 }
