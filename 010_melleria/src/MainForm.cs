@@ -73,6 +73,9 @@ namespace melleria
 
             os32Interface.OSPlugIn.CompanyId = _Os60Config.CompanyInfo.CompanyId;
            
+            // Subscribed before connecting, so safety changes raised while the constructor
+            // connects are seen here.
+            os32Interface.SafetyUnitChanged += new EventHandler<IsActiveEventArgs>(os32Interface_SafetyUnitChanged);
 
             // call the Connecting Function
             if (toolStripMenuItemAutoConnect.Checked)
@@ -84,10 +87,6 @@ namespace melleria
             GetOSInformation();
 
             TimSt.SetEndTime();
-
-            // Subscribed last, so safety changes raised while the constructor connects are not
-            // seen here.
-            os32Interface.SafetyUnitChanged += new EventHandler<IsActiveEventArgs>(os32Interface_SafetyUnitChanged);
 
         }
 
