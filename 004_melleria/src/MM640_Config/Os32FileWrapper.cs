@@ -351,13 +351,10 @@ namespace melleria.MM640_Config
                 ResultData res = (ResultData)result.Data;
                 if (res.ErrorCode > 0)
                 {
+                    Ret = -1000005;
                     if (GetData(res.Msg, out Value))
                     {
                         Ret = 1;
-                    }
-                    else
-                    {
-                        Ret = -1000005;
                     }
                 }
             }
@@ -431,15 +428,12 @@ namespace melleria.MM640_Config
                 ResultData res = (ResultData)result.Data;
                 if (res.ErrorCode > 0)
                 {
+                    Ret = -1000005;
                     if (!IsBinare)
                     {
                         if (GetData(res.Msg, out Value))
                         {
                             Ret = 1;
-                        }
-                        else
-                        {
-                            Ret = -1000005;
                         }
                     }
                     else
@@ -447,10 +441,6 @@ namespace melleria.MM640_Config
                         if (GetDataBin(res.Msg, out Value))
                         {
                             Ret = 1;
-                        }
-                        else
-                        {
-                            Ret = -1000005;
                         }
                     }
                 }
